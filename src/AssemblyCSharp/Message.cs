@@ -1,0 +1,14 @@
+using UnityEngine;
+
+namespace AssemblyCSharp
+{
+	/// <summary>
+	/// Base type for dispatched messages.
+	/// </summary>
+	public class Message
+	{
+		public Message ()
+		{
+		}
+	}
+}
