@@ -129,7 +129,7 @@ public class MineGameManager: ManlyBehaviour {
 			distance = players[i].transform.position.x;
 			
 			// The display adds coins collected this run, which are saved only at death.
-			coinText.text = string.Format("{0:000}" , GameSave.instance.coins + players[i].GetComponent<InventoryC>().GetItemCount(ITEM.COINS));
+			coinText.text = string.Format("{0:000}" , GameSave.instance.coins + players[i].GetComponent<InventoryC>().GetItemCount(ITEM.ITEM_COIN));
 			// Falling within 2 units of the bottom camera bound counts as death.
 			if(players[i].transform.position.y < CameraBounds.instance.maxBounds.yMin +2){
 				Death(i);
@@ -174,7 +174,7 @@ public class MineGameManager: ManlyBehaviour {
 
 		// Run coins join the total before the single save, so stats, record and coins persist
 		// together.
-		GameSave.instance.coins += players[0].GetComponent<InventoryC>().GetItemCount(ITEM.COINS);
+		GameSave.instance.coins += players[0].GetComponent<InventoryC>().GetItemCount(ITEM.ITEM_COIN);
 		GameSave.instance.Save();
 
 		// Fades the music volume from 1 to 0.2 and lowers its pitch to 0.95 as a game over cue.
