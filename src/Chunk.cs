@@ -64,6 +64,8 @@ public class Chunk : MonoBehaviour
             {
                 for (int x = 0; x < mapX; x++)
                 {
+                    if (tiles[y * mapX + x] == null || tiles[y * mapX + x].ID < 0)
+                        count++;
                 }
             }
             return count;
@@ -483,7 +485,7 @@ public class Chunk : MonoBehaviour
     public int VectorToIndex(Vector2 vector)
     {
 
-        return (int)(vector.y * mapX) + mapX;
+        return (int)(vector.y * mapX) + (int)vector.x;
     }
 
 

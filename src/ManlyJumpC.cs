@@ -34,12 +34,20 @@ public class ManlyJumpC : ManlyBehaviour {
 	// Update is called once per frame
 	new void Update () {
 		base.Update();
-		
+		checkGrounded();
 	}
 
 
+	/// <summary>
+	/// Grounded while a line from the collider's centre to just under its bottom meets groundMask.
+	/// </summary>
 	void checkGrounded() {
-		
+		Bounds bounds = collider2D.bounds;
+		Vector2 below = new Vector2(bounds.center.x, bounds.min.y - 0.1f);
+		if(Physics2D.Linecast(bounds.center, below, groundMask).collider != null)
+			getGrounded();
+		else
+			getUngrounded();
 	}
 	/// <summary>
 	/// Holding jump adds jumpSustain per call; a zero jumpTimer stops it, and only jetpack mode

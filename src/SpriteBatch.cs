@@ -26,10 +26,15 @@ public class SpriteBatch
         }
         else
         {
-            // The quad vertices built here are not assigned to any mesh, so the returned object is
-            // an empty GameObject.
             obj = createMesh();
         }
+
+        // Places the quad and gives it the region's UVs, the colour and the material from Begin.
+        obj.transform.position = posiiton;
+        Mesh mesh = obj.GetComponent<MeshFilter>().mesh;
+        mesh.uv = new Vector2[] { new Vector2(region.x, region.y), new Vector2(region.xMax, region.y), new Vector2(region.xMax, region.yMax), new Vector2(region.x, region.yMax) };
+        mesh.colors = new Color[] { color, color, color, color };
+        obj.GetComponent<MeshRenderer>().material = currentMaterial;
         
         currentGameobjects.Add(obj);
     }
@@ -43,6 +48,10 @@ public class SpriteBatch
         vert.Add(new Vector3(1, 0, 0));
         vert.Add(new Vector3(1, 1, 0));
         vert.Add(new Vector3(0, 1, 0));
+        Mesh mesh = batch.AddComponent<MeshFilter>().mesh;
+        mesh.vertices = vert.ToArray();
+        mesh.triangles = new int[] { 3, 1, 0, 3, 2, 1 };
+        batch.AddComponent<MeshRenderer>();
         return batch;
     }
 }

@@ -75,14 +75,14 @@ namespace AssemblyCSharp{
 		public static GameObject debugCircle(float r){
 			GameObject debugObject = new GameObject("debugObject");
 			float deltaTheta = 0.1f;
-			// theta is a vertex count, not an angle: 2π/0.1 truncates to 62, and the loop sets
-			// indices 0 to 62.
+			// theta is a vertex count, not an angle: the loop sets one position per step of 2π/0.1,
+			// 63 in all.
 			float theta = 2* Mathf.PI / deltaTheta;
 			LineRenderer lineRenderer = debugObject.AddComponent<LineRenderer>();
 			lineRenderer.material = new Material(Shader.Find("Particles/Additive"));
 			lineRenderer.SetColors( Color.red, Color.red );
 			lineRenderer.SetWidth(0.2f, 0.2f);
-			lineRenderer.SetVertexCount( (int)theta );
+			lineRenderer.SetVertexCount( Mathf.CeilToInt(theta) );
 			int i = 0;
 			float xpos =0f;
 			float ypos = 0f;

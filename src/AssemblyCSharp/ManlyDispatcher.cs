@@ -68,8 +68,7 @@ namespace AssemblyCSharp
 			}
 		}
 		/// <summary>
-		/// Runs from Update, so the queue gathered during a frame is cleared at the next Update;
-		/// listeners itself is not changed here.
+		/// Runs from Update, so handlers queued during a frame leave listeners at the next Update.
 		/// </summary>
 		public void CleanUp(){
 			if(removeList.Count == 0){
@@ -79,6 +78,8 @@ namespace AssemblyCSharp
 			foreach(KeyValuePair<string, List<Delegate>> remItem in removeList)
 			{
 				foreach(Delegate cb in remItem.Value){
+					if(listeners.ContainsKey(remItem.Key))
+						listeners[remItem.Key].Remove(cb);
 				}
 			}
 			removeList.Clear();

@@ -54,14 +54,13 @@ namespace AssemblyCSharp
 		}
 
 		/// <summary>
-		/// Integer division runs before the ceiling, so a partial chunk is dropped: mapX 25 with
-		/// chunkSize 10 gives 2 columns.
+		/// A partial chunk counts as a whole one: mapX 25 with chunkSize 10 gives 3 columns.
 		/// </summary>
 		public int chunkCollumns
 		{
 			get
 			{
-				return Mathf.CeilToInt((mapX / chunkSize));
+				return Mathf.CeilToInt(((float)mapX / chunkSize));
 			}
 		}
 
@@ -69,7 +68,7 @@ namespace AssemblyCSharp
 		{
 			get
 			{
-				return Mathf.CeilToInt((mapY / chunkSize));
+				return Mathf.CeilToInt(((float)mapY / chunkSize));
 			}
 		}
 

@@ -29,7 +29,8 @@ namespace AssemblyCSharp
 	        // Replaces any existing list, so layers held before Init are dropped from the list
 	        // without being destroyed.
 	        tileLayers = new List<TileLayer>();
-            for (int i = 0; i < layers; i++)
+            int count = layers;
+            for (int i = 0; i < count; i++)
                 addLayer();
         }
 
@@ -40,14 +41,12 @@ namespace AssemblyCSharp
 				tileLayers = new List<TileLayer>();
             }
 
-            // The name and ID come from layers before the new layer is counted, so the first layer
-            // added after Init with layers = 1 is "layer 0", but later IDs depend on layers being
-            // kept in step with the list.
-            GameObject layer = new GameObject("layer " + (layers - 1));
+            // The name and ID are the new layer's index in the list.
+            GameObject layer = new GameObject("layer " + tileLayers.Count);
             TileLayer component = layer.AddComponent<TileLayer>();
             // Layer ID and sorting order start equal, but setLayerValuesFromTilegrid below
             // overwrites sortingOrder with the grid's own value.
-            component.layerID = component.sortingOrder= layers - 1;
+            component.layerID = component.sortingOrder= tileLayers.Count;
             layer.transform.SetParent(this.transform);
             component.tilegrid = this;
 		    tileLayers.Add(component);
