@@ -20,7 +20,7 @@ public class PlayAnimationSB : StateMachineBehaviour {
             animator.Play(animation.name);
         } else
         {
-            timer.time = delay;
+            timer.duration = delay;
             // Subscribed again on every entry, so repeated entries add more handlers to the same
             // timer.
             timer.onElapsed += HandleonElapsed;
