@@ -35,7 +35,9 @@ public abstract class EngineTest : IDisposable
 
 	public void Dispose()
 	{
+		var errors = StandIn.errors.ToArray();
 		StandIn.Reset();
 		if (Directory.Exists(dataPath)) Directory.Delete(dataPath, true);
+		Assert.Empty(errors);
 	}
 }
