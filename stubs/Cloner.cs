@@ -38,7 +38,12 @@ namespace UnityEngine
 		static bool IsSerializableClass(Type t)
 		{
 			return t.IsClass && !t.IsAbstract && t.IsSerializable && !typeof(Object).IsAssignableFrom(t)
-				&& !t.IsGenericType && t != typeof(string) && t.GetConstructor(Type.EmptyTypes) != null;
+				&& !t.IsGenericType && t != typeof(string);
+		}
+		// A class without a parameterless constructor is made without running one.
+		static object New(Type t)
+		{
+			return t.GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(t) : FormatterServices.GetUninitializedObject(t);
 		}
 		static bool IsList(Type t) { return t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>); }
 
@@ -57,7 +62,7 @@ namespace UnityEngine
 					if (ft == typeof(string)) v = "";
 					else if (ft.IsArray) v = Array.CreateInstance(ft.GetElementType(), 0);
 					else if (IsList(ft)) v = Activator.CreateInstance(ft);
-					else if (IsSerializableClass(ft)) v = Activator.CreateInstance(ft);
+					else if (IsSerializableClass(ft)) v = New(ft);
 					if (v != null) f.SetValue(obj, v);
 				}
 				if (v != null && IsSerializableClass(v.GetType()) && !IsList(v.GetType())) FillSerializedDefaults(v, depth + 1);
