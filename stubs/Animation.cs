@@ -30,7 +30,6 @@ namespace UnityEngine
 		{
 			states.Add(new State { name = name, clip = clip, behaviours = behaviours });
 		}
-		public AnimationClip[] animationClips { get { return states.Where(s => s.clip != null).Select(s => s.clip).ToArray(); } }
 	}
 
 	public struct AnimatorStateInfo
@@ -38,7 +37,6 @@ namespace UnityEngine
 		internal string name;
 		public float normalizedTime;
 		public float length;
-		public int shortNameHash { get { return Animator.StringToHash(name ?? ""); } }
 		public bool IsName(string n) { return n == name; }
 	}
 
@@ -70,8 +68,6 @@ namespace UnityEngine
 		public bool GetBool(string name) { return GetBool(StringToHash(name)); }
 		public void SetTrigger(int id) { parameters[id] = true; }
 		public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
-		public void SetFloat(int id, float value) { parameters[id] = value; }
-		public float GetFloat(int id) { object v; return parameters.TryGetValue(id, out v) && v is float ? (float)v : 0f; }
 
 		public int GetLayerIndex(string layerName) { return layerName == "Base Layer" ? 0 : -1; }
 		// The state changes at the animator's next update.

@@ -69,7 +69,7 @@ namespace UnityEngine
 			}
 		}
 
-		internal static Object Clone(Object original, Action<GameObject> place)
+		internal static Object Clone(Object original)
 		{
 			if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
 			GameObject go = original as GameObject;
@@ -92,7 +92,6 @@ namespace UnityEngine
 				result.name = source.name + "(Clone)";
 				foreach (var pair in new List<KeyValuePair<object, object>>(map))
 					if (pair.Key is Component && !(pair.Key is Transform)) CopyFields(pair.Key, pair.Value, map);
-				if (place != null) place(result);
 			}
 			finally { StandIn.deferAwake--; }
 			StandIn.AwakenAll(created);
@@ -103,9 +102,9 @@ namespace UnityEngine
 		{
 			GameObject dst = new GameObject(src.name, false);
 			created.Add(dst);
-			dst.layer = src.layer; dst.tag = src.tag; dst.isStatic = src.isStatic;
+			dst.layer = src.layer; dst.isStatic = src.isStatic;
 			dst.activeSelfFlag = src.activeSelfFlag;
-			if (src.transform is RectTransform) { dst.UseRectTransform(); ((RectTransform)dst.transform).sizeDelta = ((RectTransform)src.transform).sizeDelta; }
+			if (src.transform is RectTransform) dst.UseRectTransform();
 			map[src] = dst; map[src.transform] = dst.transform;
 			if (parent != null) dst.transform.SetParent(parent, false);
 			dst.transform.localPosition = src.transform.localPosition;

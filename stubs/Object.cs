@@ -41,9 +41,8 @@ namespace UnityEngine
 
 		internal virtual void DestroyNow() { destroyed = true; }
 
-		public static void Destroy(Object obj) { Destroy(obj, 0f); }
-		// The object goes at the end of the frame; a delay is not waited for.
-		public static void Destroy(Object obj, float t) { if (!IsNull(obj)) StandIn.QueueDestroy(obj); }
+		// The object goes at the end of the frame.
+		public static void Destroy(Object obj) { if (!IsNull(obj)) StandIn.QueueDestroy(obj); }
 		public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) obj.DestroyNow(); }
 		public static void DontDestroyOnLoad(Object obj)
 		{
@@ -53,16 +52,7 @@ namespace UnityEngine
 		}
 
 		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
-		public static Object Instantiate(Object original) { return Cloner.Clone(original, null); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			Object copy = Cloner.Clone(original, go => { go.transform.position = position; go.transform.rotation = rotation; });
-			return copy;
-		}
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-		{
-			return (T)Instantiate((Object)original, position, rotation);
-		}
+		public static Object Instantiate(Object original) { return Cloner.Clone(original); }
 		public static T FindObjectOfType<T>() where T : Object
 		{
 			T[] all = FindObjectsOfType<T>();
@@ -86,7 +76,6 @@ namespace UnityEngine
 		Transform m_transform;
 		public int layer;
 		public bool isStatic;
-		public string tag = "Untagged";
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, false) { }
@@ -117,7 +106,6 @@ namespace UnityEngine
 				return true;
 			}
 		}
-		public bool CompareTag(string t) { return tag == t; }
 
 		internal void UseRectTransform()
 		{
@@ -210,14 +198,12 @@ namespace UnityEngine
 		public GameObject gameObject { get { return m_gameObject; } internal set { m_gameObject = value; } }
 		public Transform transform { get { return m_gameObject.transform; } }
 		public override string name { get { return m_gameObject.name; } set { m_gameObject.name = value; } }
-		public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
 		public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
 		public Component GetComponent(Type t) { return m_gameObject.GetComponent(t); }
 		public Component GetComponent(string t) { return m_gameObject.GetComponent(t); }
 		public T[] GetComponents<T>() { return m_gameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return m_gameObject.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() { return m_gameObject.GetComponentsInChildren<T>(); }
-		public bool CompareTag(string t) { return m_gameObject.CompareTag(t); }
 		internal virtual void Advance() { }
 
 		internal override void DestroyNow()
@@ -248,13 +234,11 @@ namespace UnityEngine
 				if (value) StandIn.SendEnable(this); else StandIn.SendDisable(this);
 			}
 		}
-		public bool isActiveAndEnabled { get { return m_enabled && gameObject.activeInHierarchy; } }
 	}
 
 	public class MonoBehaviour : Behaviour
 	{
 		public static void print(object message) { Debug.Log(message); }
-		public bool useGUILayout;
 	}
 
 	public class ScriptableObject : Object
@@ -288,14 +272,12 @@ namespace UnityEngine
 		public Transform parent { get { return m_parent; } set { SetParent(value, true); } }
 		public Transform root { get { Transform t = this; while (t.m_parent != null) t = t.m_parent; return t; } }
 		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int i) { return children[i]; }
 		public Transform FindChild(string n) { return Find(n); }
 		public Transform Find(string n)
 		{
 			foreach (Transform c in children) if (c.name == n) return c;
 			return null;
 		}
-		public IEnumerator<Transform> GetEnumerator() { return children.ToList().GetEnumerator(); }
 
 		public Vector3 lossyScale
 		{
@@ -329,9 +311,6 @@ namespace UnityEngine
 			get { return m_parent == null ? localRotation : m_parent.rotation * localRotation; }
 			set { localRotation = m_parent == null ? value : Quaternion.Inverse(m_parent.rotation) * value; }
 		}
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
 
 		public void SetParent(Transform p) { SetParent(p, true); }
 		public void SetParent(Transform p, bool worldPositionStays)
@@ -356,8 +335,6 @@ namespace UnityEngine
 
 	public class RectTransform : Transform
 	{
-		public Vector2 sizeDelta;
-		public Vector2 anchoredPosition { get { return localPosition; } set { localPosition = new Vector3(value.x, value.y, localPosition.z); } }
 		public Vector3 anchoredPosition3D { get { return localPosition; } set { localPosition = value; } }
 	}
 

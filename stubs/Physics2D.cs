@@ -11,7 +11,6 @@ namespace UnityEngine
 	public class PhysicsMaterial2D : Object
 	{
 		public float friction = 0.4f;
-		public float bounciness;
 	}
 
 	public class Rigidbody2D : Component
@@ -19,10 +18,7 @@ namespace UnityEngine
 		public Vector2 velocity;
 		public float angularVelocity;
 		public float gravityScale = 1;
-		public float mass = 1;
 		public bool isKinematic;
-		public bool fixedAngle;
-		public void AddForce(Vector2 force) { velocity += force / mass; }
 	}
 
 	// The 3D body, only for the scripts' overloads that take one.
@@ -36,7 +32,6 @@ namespace UnityEngine
 		public Vector2 offset;
 		public bool isTrigger;
 		public PhysicsMaterial2D sharedMaterial;
-		public Rigidbody2D attachedRigidbody { get { return GetComponent<Rigidbody2D>(); } }
 		internal Vector2 Center { get { return (Vector2)transform.TransformPoint(offset); } }
 		internal virtual Vector2 HalfSize { get { return Vector2.zero; } }
 		// How far the shape reaches from its centre along a unit direction.
@@ -116,10 +111,7 @@ namespace UnityEngine
 	{
 		public Collider2D collider;
 		public Collider2D otherCollider;
-		public Rigidbody2D rigidbody { get { return collider.attachedRigidbody; } }
 		public GameObject gameObject { get { return collider.gameObject; } }
-		public Transform transform { get { return collider.transform; } }
-		public Vector2 relativeVelocity;
 	}
 
 	public struct RaycastHit2D
@@ -129,9 +121,6 @@ namespace UnityEngine
 		public Vector2 normal;
 		public float distance;
 		public float fraction;
-		public Transform transform { get { return collider == null ? null : collider.transform; } }
-		public Rigidbody2D rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
-		public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
 	}
 
 	public static class Physics2D
@@ -164,7 +153,7 @@ namespace UnityEngine
 				{
 					rb.velocity += gravity * rb.gravityScale * dt;
 					go.transform.position += (Vector3)(rb.velocity * dt);
-					if (!rb.fixedAngle && rb.angularVelocity != 0)
+					if (rb.angularVelocity != 0)
 						go.transform.rotation = go.transform.rotation * Quaternion.Euler(0, 0, rb.angularVelocity * dt);
 				}
 				foreach (Collider2D mine in go.GetComponents<Collider2D>())
@@ -195,11 +184,11 @@ namespace UnityEngine
 						}
 						if (touching.Add(key) && !contacts.Contains(key))
 						{
-							Collider2D a = mine, b = other; Vector2 v = rb.velocity;
+							Collider2D a = mine, b = other;
 							events.Add(() =>
 							{
-								SendAll(a.gameObject, "OnCollisionEnter2D", new Collision2D { collider = b, otherCollider = a, relativeVelocity = v });
-								SendAll(b.gameObject, "OnCollisionEnter2D", new Collision2D { collider = a, otherCollider = b, relativeVelocity = -v });
+								SendAll(a.gameObject, "OnCollisionEnter2D", new Collision2D { collider = b, otherCollider = a });
+								SendAll(b.gameObject, "OnCollisionEnter2D", new Collision2D { collider = a, otherCollider = b });
 							});
 						}
 					}

@@ -15,9 +15,6 @@ namespace UnityEngine
 		public Color[] colors = new Color[0];
 		public void Clear() { vertices = new Vector3[0]; triangles = new int[0]; uv = new Vector2[0]; colors = new Color[0]; }
 		public void Optimize() { }
-		public void RecalculateBounds() { }
-		public void RecalculateNormals() { }
-		public Bounds bounds { get { return EdgeCollider2D.PointBounds(vertices.Select(v => (Vector2)v)); } }
 	}
 
 	public class MeshFilter : Component
@@ -74,7 +71,6 @@ namespace UnityEngine
 	{
 		readonly Dictionary<string, Vector4> vectors = new Dictionary<string, Vector4>();
 		public void AddVector(string name, Vector4 value) { vectors[name] = value; }
-		public void SetVector(string name, Vector4 value) { vectors[name] = value; }
 		public Vector4 GetVector(string name) { Vector4 v; return vectors.TryGetValue(name, out v) ? v : Vector4.zero; }
 		public void Clear() { vectors.Clear(); }
 		internal void CopyFrom(MaterialPropertyBlock o) { vectors.Clear(); foreach (var p in o.vectors) vectors[p.Key] = p.Value; }
@@ -92,7 +88,6 @@ namespace UnityEngine
 		public bool castShadows;
 		[NonSerialized] MaterialPropertyBlock block = new MaterialPropertyBlock();
 		[NonSerialized] bool wasSeen;
-		public bool isVisible { get { return wasSeen; } }
 		public void GetPropertyBlock(MaterialPropertyBlock dest) { dest.CopyFrom(block ?? (block = new MaterialPropertyBlock())); }
 		public void SetPropertyBlock(MaterialPropertyBlock src) { (block ?? (block = new MaterialPropertyBlock())).CopyFrom(src); }
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
@@ -132,7 +127,6 @@ namespace UnityEngine
 	{
 		public Sprite sprite;
 		public Color color = Color.white;
-		public bool flipX;
 		public override Bounds bounds
 		{
 			get
@@ -169,7 +163,6 @@ namespace UnityEngine
 
 	public class Camera : Behaviour
 	{
-		public bool orthographic = true;
 		public float orthographicSize = 5;
 		public float aspect = 16f / 9f;
 		public static Camera main

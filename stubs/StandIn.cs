@@ -261,7 +261,6 @@ namespace UnityEngine
 		internal static void NewFrame() { down.Clear(); down.UnionWith(fresh); fresh.Clear(); }
 
 		public static float GetAxis(string name) { float v; return axes.TryGetValue(name, out v) ? v : 0f; }
-		public static float GetAxisRaw(string name) { return GetAxis(name); }
 		public static bool GetButton(string name) { return held.Contains(name); }
 		public static bool GetButtonDown(string name) { return down.Contains(name) && held.Contains(name); }
 		public static bool GetKey(KeyCode k) { return GetButton(k.ToString()); }
@@ -323,6 +322,5 @@ namespace UnityEngine
 	public static class Resources
 	{
 		public static Object Load(string path) { return StandIn.LoadAsset(path); }
-		public static T Load<T>(string path) where T : Object { return Load(path) as T; }
 	}
 }

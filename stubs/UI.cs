@@ -11,8 +11,6 @@ namespace UnityEngine.Events
 	{
 		readonly List<UnityAction> listeners = new List<UnityAction>();
 		public void AddListener(UnityAction call) { listeners.Add(call); }
-		public void RemoveListener(UnityAction call) { listeners.Remove(call); }
-		public void RemoveAllListeners() { listeners.Clear(); }
 		public void Invoke() { foreach (UnityAction a in listeners.ToArray()) a(); }
 		// A copied event calls the copies of the objects its listeners belonged to.
 		internal UnityEvent Retarget(Func<object, object> map)
@@ -33,7 +31,6 @@ namespace UnityEngine
 	{
 		public Camera worldCamera;
 		public RenderMode renderMode;
-		public int sortingOrder;
 	}
 }
 
@@ -59,7 +56,6 @@ namespace UnityEngine.UI
 	public class Button : MonoBehaviour
 	{
 		public class ButtonClickedEvent : Events.UnityEvent { }
-		public bool interactable = true;
 		public ButtonClickedEvent onClick = new ButtonClickedEvent();
 	}
 }
