@@ -162,7 +162,6 @@ namespace UnityEngine
 			destroyQueue.Clear();
 			Application.loadedLevel = index;
 			Application.loadedLevelName = scenes[index].Key;
-			int before = objects.Count;
 			HashSet<GameObject> old = new HashSet<GameObject>(objects);
 			deferAwake++;
 			try { scenes[index].Value(); }
