@@ -43,7 +43,8 @@ namespace UnityEngine
 		// A class without a parameterless constructor is made without running one.
 		static object New(Type t)
 		{
-			return t.GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(t) : FormatterServices.GetUninitializedObject(t);
+			ConstructorInfo ctor = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+			return ctor != null ? ctor.Invoke(null) : FormatterServices.GetUninitializedObject(t);
 		}
 		static bool IsList(Type t) { return t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>); }
 
@@ -65,7 +66,7 @@ namespace UnityEngine
 					else if (IsSerializableClass(ft)) v = New(ft);
 					if (v != null) f.SetValue(obj, v);
 				}
-				if (v != null && IsSerializableClass(v.GetType()) && !IsList(v.GetType())) FillSerializedDefaults(v, depth + 1);
+				if (v != null && IsSerializableClass(v.GetType())) FillSerializedDefaults(v, depth + 1);
 			}
 		}
 
@@ -158,9 +159,7 @@ namespace UnityEngine
 			}
 			if (t.IsSerializable && !t.IsGenericType)
 			{
-				object c = FormatterServices.GetUninitializedObject(t);
-				ConstructorInfo ctor = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
-				if (ctor != null) ctor.Invoke(c, null);
+				object c = New(t);
 				CopyFields(v, c, map);
 				return c;
 			}

@@ -16,10 +16,11 @@ namespace TalteNix
             Image image = overlay.AddComponent<Image>();
             image.color = Color.clear;
             UnityEngine.Object.DontDestroyOnLoad(overlay);
+            Action<float> cover = (float a) => { image.color = new Color(0, 0, 0, a); };
 
-            LeanTween.value(overlay, (float a) => { image.color = new Color(0, 0, 0, a); }, 0, 1, fadeIn).setOnComplete(() => {
+            LeanTween.value(overlay, cover, 0, 1, fadeIn).setOnComplete(() => {
                 action();
-                LeanTween.value(overlay, (float a) => { image.color = new Color(0, 0, 0, a); }, 1, 0, fadeOut).setOnComplete(() => {
+                LeanTween.value(overlay, cover, 1, 0, fadeOut).setOnComplete(() => {
                     UnityEngine.Object.Destroy(overlay);
                 });
             });
