@@ -16,6 +16,8 @@ public class Chunk : MonoBehaviour
     public List<Color> colors;
     private List<GameObject> colliders;
     public Tile[] tiles;
+    //the mesh quad of each filled tile, as Build last placed it
+    private int[] quadIndex;
 
     //translation
     public Mesh mesh;
@@ -160,6 +162,7 @@ public class Chunk : MonoBehaviour
         triangles = new List<int>();
         colors = new List<Color>();
         newUV = new List<Vector2>(mapX * mapY * 4);
+        quadIndex = new int[mapX * mapY];
 
         int xDir = 1;
 
@@ -230,6 +233,7 @@ public class Chunk : MonoBehaviour
                 colors.Add(t.color);
                 colors.Add(t.color);
 
+                quadIndex[y * mapX + x] = tileNumber;
                 tileNumber+=1;
             }
         }
@@ -348,10 +352,12 @@ public class Chunk : MonoBehaviour
 
         Debug.Log("setting tile [ " + localX + " , " + localY+" ] to color "+color+" , colors.length: "+colors.Count+ " , vertices.length: "+vertices.Count);
 
-        colors[(localY* mapY + localX) *4] = color[0];
-        colors[(localY* mapY + localX) *4+1] = color[1];
-        colors[(localY* mapY + localX) *4+2] = color[2];
-        colors[(localY* mapY + localX) *4+3] = color[3];
+        // The mesh holds quads for filled tiles only, so the tile's quad is looked up.
+        int quad = quadIndex[localY * mapX + localX];
+        colors[quad *4] = color[0];
+        colors[quad *4+1] = color[1];
+        colors[quad *4+2] = color[2];
+        colors[quad *4+3] = color[3];
 
 
         mesh.colors = colors.ToArray();
@@ -466,7 +472,7 @@ public class Chunk : MonoBehaviour
             {
                 if (tiles[y * mapX + x] == null)
                 {
-                    tiles[y * mapX + x] = createTile(xID * mapX + x, yID * mapY + y);
+                    tiles[y * mapX + x] = createTile(x, y);
                 }
 
                 tiles[y * mapX + x].ID = ID;

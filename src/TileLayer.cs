@@ -120,6 +120,8 @@ public class TileLayer : AssemblyCSharp.TileStorage
 		{
 			for (int y = NegativeChunkRows; y < chunkRows; y++)
 			{
+				// A slot left empty by growing the storage gets its chunk here.
+				if (chunkStorage[x, y] == null) addChunk(x, y);
 				Chunk chunk = chunkStorage[x, y];
 
 				// Chunks copy the layer's sizes at build time, so changing tileMeshSize or
@@ -317,15 +319,16 @@ public class TileLayer : AssemblyCSharp.TileStorage
 	{
 		List<AssemblyCSharp.Tile> tiles = new List<AssemblyCSharp.Tile>();
 
-		AssemblyCSharp.Tile from = worldToTile(rect.xMin, rect.yMax, true);
-		AssemblyCSharp.Tile to = worldToTile(rect.xMax, rect.yMin, true);
+		// Corners may lie on unset tiles or off the map, so they are positions, not tiles.
+		Vector2 from = worldToTileVec(rect.xMin, rect.yMax, true);
+		Vector2 to = worldToTileVec(rect.xMax, rect.yMin, true);
 
-		int xTiles = to.xIndex - from.xIndex;
-		int yTiles = to.yIndex - from.yIndex;
+		int xTiles = (int) (to.x - from.x);
+		int yTiles = (int) (to.y - from.y);
 
-		for (int x = from.xIndex; x <= from.xIndex + xTiles; x++)
+		for (int x = (int) from.x; x <= from.x + xTiles; x++)
 		{
-			for (int y = from.yIndex; y <= from.yIndex + yTiles; y++)
+			for (int y = (int) from.y; y <= from.y + yTiles; y++)
 			{
 				AssemblyCSharp.Tile tile = getTile(x, y);
 
@@ -417,7 +420,7 @@ public class TileLayer : AssemblyCSharp.TileStorage
 
 			// Tile y runs downward, so the collider centre is at +x + 0.5 and -y - 0.5 from the
 			// layer position.
-			col.transform.localPosition = new Vector3(transform.position.x + tileX + .5f, transform.position.y - tileY - .5f);
+			col.transform.position = new Vector3(transform.position.x + tileX + .5f, transform.position.y - tileY - .5f);
 			colliders[tileY * mapX + tileX] = col;
 			return col;
 		}
@@ -479,15 +482,14 @@ public class TileLayer : AssemblyCSharp.TileStorage
 	}
 
 	/// <summary>
-	/// Recursive 4-way fill. A tile inside the region is rewritten to ID 1 right after it is added,
-	/// which stops it being visited again as long as that ID no longer matches. Large regions
-	/// recurse deeply.
+	/// Recursive 4-way fill. A tile already in the list is not visited again, so the map is left as
+	/// it is. Large regions recurse deeply.
 	/// </summary>
 	private void doFloodFill(int ID, int tileX, int tileY, ref List<AssemblyCSharp.Tile> tiles, bool useTileType = false)
 	{
 		AssemblyCSharp.Tile tile = getTile(tileX, tileY);
 
-		if (tile == null)
+		if (tile == null || tiles.Contains(tile))
 		{
 			return;
 		}
@@ -507,7 +509,6 @@ public class TileLayer : AssemblyCSharp.TileStorage
 		}
 
 		tiles.Add(getTile(tileX, tileY));
-		setTile(tileX, tileY, 1);
 
 		doFloodFill(ID, tileX - 1, tileY, ref tiles, useTileType);
 		doFloodFill(ID, tileX + 1, tileY, ref tiles, useTileType);
@@ -557,8 +558,9 @@ public class TileLayer : AssemblyCSharp.TileStorage
 		Vector2 direction = new Vector2(dest.x - origin.x, dest.y - origin.y);
 		Vector2 directionNormalized = direction.normalized;
 		
-		Vector2 originTile = worldToTileVec(origin.x, origin.y, invertY);
-		Vector2 destTile = worldToTileVec(dest.x, dest.y, invertY);
+		// y is already flipped above, so it is not flipped again here.
+		Vector2 originTile = worldToTileVec(origin.x, origin.y, false);
+		Vector2 destTile = worldToTileVec(dest.x, dest.y, false);
 		int stopX = (int)originTile.x ;
 		int stopY = (int)originTile.y ;
 

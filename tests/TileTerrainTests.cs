@@ -68,6 +68,7 @@ public class TileTerrainTests : EngineTest
 		Assert.Equal(-1, grid.getTileValue(0, 22, 5));
 		grid.setAll(3, 0);
 		Assert.Equal(0, chunk.emptyTiles);
+		Assert.Equal(new[] { 21, 15 }, new[] { grid.getTile(0, 21, 15).xIndex, grid.getTile(0, 21, 15).yIndex });
 		grid.clearTiles(0);
 		grid.Build(0);
 		Assert.Equal(-1, grid.getTileValue(0, 0, 0));
@@ -77,6 +78,8 @@ public class TileTerrainTests : EngineTest
 		Chunk grown = layer.addChunk(3, 0, true);
 		Assert.Equal(40, layer.mapX);
 		Assert.Same(grown, layer.getChunk(3, 0));
+		layer.Build();
+		Assert.NotNull(layer.getChunk(3, 1));
 		Assert.Equal(35, layer.setTile(35, 1, 3, false).xIndex);
 	}
 
@@ -110,28 +113,41 @@ public class TileTerrainTests : EngineTest
 		Assert.True(grid.hasCollider(0, 3, 19));
 		Assert.False(grid.hasCollider(0, 5, 0));
 		Assert.Equal(5, grid.getCollider(0, 0, 0).GetComponent<EdgeCollider2D>().points.Length);
+		// As a query the fill leaves the map as it is; by type, 5 and 3 are both type 0.
+		Assert.Equal(400, grid.FloodFill(0, 5, 0).Count);
+		Assert.Equal(3, grid.getTileValue(0, 5, 0));
+		Assert.Equal(420, grid.FloodFill(0, 5, 0, true).Count);
 
 		Assert.Equal(new[] { 0, 1, 2, 3 }, grid.LineCast(0, new Vector2(0, 0), new Vector2(3, 0)).Select(t => t.xIndex));
 		Assert.Equal(4, grid.LineCast(0, new Vector2(0, 0), new Vector2(2, 1)).Count);
+		Assert.Equal(grid.LineCast(0, new Vector2(0, 2), new Vector2(3, 3)), grid.LineCast(0, new Vector2(0, -2), new Vector2(3, -3), true));
 		Assert.Equal(12, grid.getTilesInRect(0, new Rect(0, -3, 2, 3)).Count);
+		Assert.Equal(2, grid.getTilesInRect(0, new Rect(24, -1, 2, 1)).Count);
 
 		grid.tileLayers[0].automaticColliders = false;
+		GameObject lastRow = grid.getCollider(0, 3, 19);
+		grid.transform.position = new Vector3(50, 0);
 		grid.placeColliders();
 		Assert.True(grid.hasCollider(0, 6, 0));
+		Assert.Equal(new Vector3(56.5f, -0.5f), grid.getCollider(0, 6, 0).transform.position);
+		// The last row gets none, so the fill's collider there goes.
+		Assert.True(lastRow == null);
 		Assert.False(grid.hasCollider(0, 6, 19));
 		grid.setCollider(0, 6, 0, false);
 		Assert.False(grid.hasCollider(0, 6, 0));
 		GameObject collider = grid.getCollider(0, 7, 0);
-		grid.tileLayers[0].destroyColliders();
+		grid.destroyColliders();
 		Assert.True(collider == null);
 
+		// With tile (0, 0) empty, tile (1, 1) has the chunk's quad 10.
+		grid.setTile(0, 0, 0, -1, -1);
 		grid.Build(0);
 		grid.setColor(0, 1, 1, Color.red, true);
 		StandIn.Frame();
 		Chunk chunk = grid.getChunk(0, 0, 0);
-		Assert.Equal(Color.red, chunk.GetComponent<MeshFilter>().mesh.colors[(1 * 10 + 1) * 4]);
+		Assert.Equal(Color.red, chunk.GetComponent<MeshFilter>().mesh.colors[10 * 4]);
 		grid.setColors(0, 2, 1, new[] { Color.blue, Color.green, Color.blue, Color.green });
-		Assert.Equal(Color.green, chunk.GetComponent<MeshFilter>().mesh.colors[(1 * 10 + 2) * 4 + 1]);
+		Assert.Equal(Color.green, chunk.GetComponent<MeshFilter>().mesh.colors[11 * 4 + 1]);
 	}
 
 	[Fact]

@@ -148,16 +148,17 @@ namespace AssemblyCSharp
 		{
 			int tX = 0;
 			int tY = 0;
-            // Throws if colliders is null, for example right after destroyColliders.
-            foreach (GameObject g in colliders)
+            // The colliders live in layer 0. Throws if they are null, for example right after
+            // destroyColliders.
+            foreach (GameObject g in tileLayers[0].colliders)
                 DestroyImmediate(g);
             // One slot per tile, indexed as y * mapX + x.
-            colliders = new GameObject[mapX * mapY];
+            tileLayers[0].colliders = new GameObject[mapX * mapY];
             // The bounds check excludes the last row (tY < mapY - 1), so that row never gets a
             // collider; tiles with a negative value are treated as empty.
             for (tY = 0; tY < mapY; tY++)
                 for (tX = 0; tX < mapX; tX++)
-                    if (getTileValue(0, tX, tY) >= 0 && tX >= 0 && tX < mapX && tY >= 0 && tY < mapY - 1 && colliders[tY * mapX + tX] == null)
+                    if (getTileValue(0, tX, tY) >= 0 && tX >= 0 && tX < mapX && tY >= 0 && tY < mapY - 1 && tileLayers[0].colliders[tY * mapX + tX] == null)
 						setCollider(0, tX, tY, true);
 		}
 
@@ -179,10 +180,9 @@ namespace AssemblyCSharp
 
         public void destroyColliders()
         {
-            // Destroys the holder object, and with it any collider objects parented under it.
-            DestroyImmediate(colliderHolder);
-            colliderHolder = null;
-            colliders = null;
+            // Destroys each layer's holder object, and with it any collider objects parented under it.
+            foreach (TileLayer layer in tileLayers)
+                layer.destroyColliders();
         }
 
 		public bool hasCollider(int l, int tileX, int tileY)
