@@ -81,11 +81,15 @@ public class BGMPlayerC : MonoBehaviour
     public void Play(AudioClip clip)
     {
         audiosource.clip = clip;
+        // The intro plays once; only the loop repeats.
+        audiosource.loop = clip == bgm.loop;
         audiosource.Play();
     }
 
     public void Stop()
     {
         audiosource.Stop();
+        // Without a clip Update does not move on to the loop, so the music stays stopped until Play.
+        audiosource.clip = null;
     }
 }

@@ -37,6 +37,12 @@ public class DestroyAfterTime : ManlyBehaviour {
         // On refetch from the pool the timer restarts, but only after one cycle has run.
         addMessageListener(ResourcePool.M_FETCHED_FROM_POOL, reset);
     }
+    // Fetched again by any of the pool's calls, the object is enabled again and restarts.
+    void OnEnable()
+    {
+        reset();
+    }
+
     public void reset()
     {
         // Guards against restarting before the first expiry.

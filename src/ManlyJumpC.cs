@@ -39,12 +39,15 @@ public class ManlyJumpC : ManlyBehaviour {
 
 
 	/// <summary>
-	/// Grounded while a line from the collider's centre to just under its bottom meets groundMask.
+	/// Grounded while a line from the collider's centre to just under its bottom middle or either
+	/// bottom corner meets groundMask, so resting on a slope counts too.
 	/// </summary>
 	void checkGrounded() {
 		Bounds bounds = collider2D.bounds;
-		Vector2 below = new Vector2(bounds.center.x, bounds.min.y - 0.1f);
-		if(Physics2D.Linecast(bounds.center, below, groundMask).collider != null)
+		float belowY = bounds.min.y - 0.1f;
+		if(Physics2D.Linecast(bounds.center, new Vector2(bounds.center.x, belowY), groundMask).collider != null
+		   || Physics2D.Linecast(bounds.center, new Vector2(bounds.min.x, belowY), groundMask).collider != null
+		   || Physics2D.Linecast(bounds.center, new Vector2(bounds.max.x, belowY), groundMask).collider != null)
 			getGrounded();
 		else
 			getUngrounded();

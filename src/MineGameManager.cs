@@ -114,8 +114,6 @@ public class MineGameManager: ManlyBehaviour {
 		}
 		time += Time.deltaTime;
 
-		distanceText.text = Mathf.Floor(distance) + "<color=#3CBCFC><size=50>m</size></color>";
-
 
 		for(int i = 0;i< players.Length;i++){
 			// Top speed grows over time but is eased back whenever it exceeds the current biome's
@@ -127,6 +125,7 @@ public class MineGameManager: ManlyBehaviour {
 			}
 			
 			distance = players[i].transform.position.x;
+			distanceText.text = Mathf.Floor(distance) + "<color=#3CBCFC><size=50>m</size></color>";
 			
 			// The display adds coins collected this run, which are saved only at death.
 			coinText.text = string.Format("{0:000}" , GameSave.instance.coins + players[i].GetComponent<InventoryC>().GetItemCount(ITEM.ITEM_COIN));
@@ -165,7 +164,7 @@ public class MineGameManager: ManlyBehaviour {
 
 
 		GameSave.instance.playtime += Mathf.FloorToInt(time);
-		if(distance > GameSave.instance.distance_record){
+		if(Mathf.FloorToInt(distance) > GameSave.instance.distance_record){
 			GameSave.instance.distance_record = Mathf.FloorToInt(distance);
 
 			distanceText.text +="\n<color=yellow><size=40>new record!</size></color>";

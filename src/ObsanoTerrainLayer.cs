@@ -63,12 +63,11 @@ public class ObsanoTerrainLayer : ObsanoPathHolder
             return;
         }
 
-        renderer.sortingLayerName = settings.sortOrderLayer;
-        renderer.sortingOrder = settings.sortOrder;
-       
-        // The components are fetched again because Start may not have run yet in edit mode.
+        // The components are fetched again because Start may not have run yet.
         renderer = GetComponent<MeshRenderer>();
         meshFilter = GetComponent<MeshFilter>();
+        renderer.sortingLayerName = settings.sortOrderLayer;
+        renderer.sortingOrder = settings.sortOrder;
         if (Application.isEditor) {
             if (renderer.sharedMaterial == null || renderer.sharedMaterial != material) {
                 renderer.sharedMaterial = material;
@@ -118,26 +117,34 @@ public class ObsanoTerrainLayer : ObsanoPathHolder
 
         rowsEdge.Add(new List<Vector2>());
 
-        // The last point only closes the previous segment, so no segment is generated for it.
+        // The last point only closes the previous segment, so no segment is generated for it; it
+        // still ends its edge row.
         for (int i = 0; i < path.Length; i++)
         {
              if (i < path.Length - 1)
             {
                 generateSegment(i);
-                float height = getHeight(i) / 2;
-                if (cache == false && path.points[i].settings.enabled == true) {
-                    row++;
-                    rowsEdge.Add(new List<Vector2>());
-                }
-                // A point belongs to the edge when either it or its predecessor is enabled, so
-                // each row ends on the first disabled point.
-                if (i == 0 || path.points[i-1].settings.enabled || path.points[i].settings.enabled) {
-                    rowsEdge[row].Add(path.getPos(i, false) + new Vector2(0f, height * settings.colliderSCale.y + settings.colliderOffset.y));
-                }
+            }
+            float height = getHeight(i) / 2;
+            if (cache == false && path.points[i].settings.enabled == true) {
+                row++;
+                rowsEdge.Add(new List<Vector2>());
+            }
+            // A point belongs to the edge when either it or its predecessor is enabled, so
+            // each row ends on the first disabled point.
+            if (i == 0 || path.points[i-1].settings.enabled || path.points[i].settings.enabled) {
+                rowsEdge[row].Add(path.getPos(i, false) + new Vector2(0f, height * settings.colliderSCale.y + settings.colliderOffset.y));
             }
             cache = path.points[i].settings.enabled;
         }
         if (settings.useEdgeCollider2D) {
+            // An edge needs two points, so shorter rows get no collider, and the colliders of
+            // rows that are gone are removed.
+            rowsEdge.RemoveAll(r => r.Count < 2);
+            while (edgeColliders.Count > rowsEdge.Count) {
+                DestroyImmediate(edgeColliders[rowsEdge.Count]);
+                edgeColliders.RemoveAt(rowsEdge.Count);
+            }
             for (int i = 0; i < rowsEdge.Count; i++) {
                 // An extra EdgeCollider2D is added only for a row that has at least two points,
                 // since an edge needs two points.

@@ -13,6 +13,13 @@ public class SpriteBatch
     public void Begin(Material material)
     {
         currentMaterial = material;
+        // The last batch's quads go back to the pool, hidden, for Draw to reuse.
+        foreach (GameObject obj in currentGameobjects)
+        {
+            obj.SetActive(false);
+        }
+        pool.AddRange(currentGameobjects);
+        currentGameobjects.Clear();
     }
 
     public void Draw(Vector3 posiiton, Rect region, Color color, bool staticMesh = false)
@@ -23,6 +30,7 @@ public class SpriteBatch
             obj = pool[pool.Count - 1];
             // Takes from the end of the list.
             pool.Remove(obj);
+            obj.SetActive(true);
         }
         else
         {

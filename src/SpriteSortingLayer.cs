@@ -10,16 +10,16 @@ public class SpriteSortingLayer : MonoBehaviour
 
     private void Start()
     {
-        // Reads through target before the null check, so a missing target throws here; both
-        // branches below do the same thing.
-        renderer = target.GetComponent<Renderer>();
+        // Without a target the object's own renderer is sorted.
             if (target != null)
             {
+                renderer = target.GetComponent<Renderer>();
                 renderer.sortingLayerName = layer;
                 renderer.sortingOrder = sortingOrder;
             }
             else
             {
+                renderer = GetComponent<Renderer>();
                 renderer.sortingLayerName = layer;
                 renderer.sortingOrder = sortingOrder;
             }

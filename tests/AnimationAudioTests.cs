@@ -31,13 +31,27 @@ public class AnimationAudioTests : EngineTest
 		Assert.True(source.isPlaying);
 		BGMPlayerC.instance.Stop();
 		Assert.False(source.isPlaying);
+
+		// Stopped in the intro, it stays stopped; played again, the intro plays once, then the loop.
+		player.Play(bgm.intro);
+		StandIn.Frames(5);
+		player.Stop();
+		StandIn.Frames(40);
+		Assert.False(source.isPlaying);
+		player.Play(bgm.intro);
+		StandIn.Frames(40);
+		Assert.Same(bgm.loop, source.clip);
 	}
 
 	[Fact]
 	public void FinishedVideoPaysFiftyCoinsAfterFiveRuns()
 	{
-		GameSave.instance.playcount = 5;
+		GameSave.instance.playcount = 4;
 		Scenes.Register();
+		StandIn.LoadScene("MainMenu");
+		StandIn.Frame();
+		Assert.Null(GameObject.Find("VideoButton"));
+		GameSave.instance.playcount = 5;
 		StandIn.LoadScene("MainMenu");
 		StandIn.Frame();
 		GameObject button = GameObject.Find("VideoButton");

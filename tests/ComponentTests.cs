@@ -68,9 +68,14 @@ public class ComponentTests : EngineTest
 		Assert.False(spark.activeSelf);
 		Assert.Equal(1, elapsed);
 
-		Assert.Same(spark, ResourcePool.instance.FetchResource("spark"));
-		StandIn.Frames(20);
-		Assert.False(spark.activeSelf);
+		// Fetched again by any of the pool's calls, it goes back after its duration once more.
+		ResourcePool pool = ResourcePool.instance;
+		foreach (Func<GameObject> fetch in new Func<GameObject>[] { () => pool.FetchResource("spark"), () => pool.Fetch(prefab), () => pool.Fetch("spark") })
+		{
+			Assert.Same(spark, fetch());
+			StandIn.Frames(20);
+			Assert.False(spark.activeSelf);
+		}
 
 		GameObject once = new GameObject("once");
 		once.AddComponent<DestroyAfterTime>().duration = 0.1f;
@@ -208,6 +213,12 @@ public class ComponentTests : EngineTest
 		jump.jumpPower = 6;
 		jump.maxJump = 6.5f;
 		jump.jumpSustain = 3;
+		// A copy resting on a 20° slope is grounded too.
+		GameObject slope = new GameObject("slope");
+		slope.layer = 8;
+		slope.AddComponent<EdgeCollider2D>().points = new[] { new Vector2(20, 0), new Vector2(40, 7.28f) };
+		GameObject onSlope = Object.Instantiate(body);
+		onSlope.transform.position = new Vector3(30, 4.2f);
 		var heard = new List<string>();
 		foreach (string m in new[] { ManlyJumpC.M_GET_GROUNDED, ManlyJumpC.M_GET_UNGROUNDED, ManlyJumpC.M_STARTED_FALL })
 		{
@@ -217,6 +228,7 @@ public class ComponentTests : EngineTest
 
 		StandIn.Frames(40);
 		Assert.True(jump.grounded);
+		Assert.True(onSlope.GetComponent<ManlyJumpC>().grounded);
 		Assert.Equal(new[] { "M_STARTED_FALL", "M_GET_GROUNDED" }, heard);
 		Assert.True(animator.GetBool(AnimConstants.grounded));
 
@@ -358,6 +370,11 @@ public class ComponentTests : EngineTest
 		Assert.Equal(new Vector2(0.5f, 1f), quadMesh.uv[2]);
 		Assert.Equal(Color.red, quadMesh.colors[0]);
 		Assert.Same(material, drawn.GetComponent<MeshRenderer>().material);
+		batch.Begin(material);
+		Assert.False(drawn.activeSelf);
+		batch.Draw(new Vector3(4, 3), new Rect(0, 0, 0.25f, 0.25f), Color.blue);
+		Assert.True(drawn.activeSelf);
+		Assert.Equal(new Vector3(4, 3), drawn.transform.position);
 	}
 
 	[Fact]
@@ -381,9 +398,12 @@ public class ComponentTests : EngineTest
 		sorting.target = target.transform;
 		sorting.layer = "Front";
 		sorting.sortingOrder = 4;
+		SpriteSortingLayer own = new GameObject("own", typeof(SpriteRenderer)).AddComponent<SpriteSortingLayer>();
+		own.layer = "Back";
 		StandIn.Frame();
 		Assert.Equal("Front", target.GetComponent<Renderer>().sortingLayerName);
 		Assert.Equal(4, target.GetComponent<Renderer>().sortingOrder);
+		Assert.Equal("Back", own.GetComponent<Renderer>().sortingLayerName);
 	}
 
 	// L10
@@ -430,9 +450,8 @@ public class ComponentTests : EngineTest
 		inventory.GetSocket(ITEM.ITEM_BOMB).quantity--;
 		Assert.Equal(0, inventory.GetSocket(ITEM.ITEM_BOMB).quantity);
 
-		inventory.OnBeforeSerialize();
-		inventory.OnAfterDeserialize();
-		Assert.Equal(5, inventory.GetItemCount(ITEM.ITEM_COIN));
+		// A copy gets the sockets through the engine's serialization callbacks.
+		Assert.Equal(5, Object.Instantiate(inventory).GetItemCount(ITEM.ITEM_COIN));
 
 		fetched.destroyAfterUse = true;
 		fetched.Use(owner);

@@ -205,12 +205,13 @@ public class GameTests : EngineTest
 		CartC cart = Cart();
 		StandIn.Frames(150);
 		cart.GetComponent<InventoryC>().AddItem(Object.Instantiate(Scenes.coinPrefab).GetComponent<ItemC>(), 2);
-		int distance = Mathf.FloorToInt(cart.transform.position.x);
-		cart.transform.position = new Vector3(cart.transform.position.x, -10);
+		int distance = Mathf.FloorToInt(cart.transform.position.x) + 5;
+		cart.transform.position = new Vector3(distance + 0.5f, -10);
 		StandIn.Frame();
 
 		Assert.Equal(GAME_STATE.GAME_OVER, game.state);
 		Assert.NotNull(GameObject.Find("GameOverPanel"));
+		Assert.StartsWith(distance + "<", Text("DistanceText"));
 		Assert.Contains("new record!", Text("DistanceText"));
 		Assert.Contains(Scenes.recordSound, game.GetComponent<AudioSource>().played);
 		ForgetSave();
@@ -225,8 +226,10 @@ public class GameTests : EngineTest
 		Program.Click("RetryButton");
 		StandIn.Frames(2);
 		Assert.NotSame(game, Object.FindObjectOfType<MineGameManager>());
-		Cart().transform.position = new Vector3(0, -10);
+		// Ending within the record's metre is no new record.
+		Cart().transform.position = new Vector3(distance + 0.5f, -10);
 		StandIn.Frame();
+		Assert.DoesNotContain("new record!", Text("DistanceText"));
 		Program.Click("MenuButton");
 		StandIn.Frames(31);
 		Assert.Equal("MainMenu", Application.loadedLevelName);

@@ -236,6 +236,8 @@ public class TileTerrainTests : EngineTest
 		group.path.points[4].settings.enabled = false;
 		rail.path.points[0].settings.color = Color.red;
 		group.BuildImmediate();
+		// Built before its Start, too.
+		rail.BuildImmediate();
 		StandIn.Frame();
 
 		Mesh mesh = rail.GetComponent<MeshFilter>().mesh;
@@ -252,8 +254,24 @@ public class TileTerrainTests : EngineTest
 		EdgeCollider2D[] edges = rail.GetComponents<EdgeCollider2D>();
 		Assert.Equal(2, edges.Length);
 		Assert.Equal(new[] { new Vector2(1, 0.5f), new Vector2(2, 1.5f), new Vector2(3, 0.5f), new Vector2(4, 0.5f), new Vector2(5, 0.5f) }, edges[0].points);
-		Assert.Equal(new Vector2(6, 0.5f), edges[1].points[0]);
+		Assert.Equal(new[] { new Vector2(6, 0.5f), new Vector2(7, 0.5f), new Vector2(8, 0.5f) }, edges[1].points);
 		Assert.Empty(dirt.GetComponents<EdgeCollider2D>());
+
+		// With the gap moved to the last segment, its row of one point keeps no collider.
+		group.path.points[4].settings.enabled = true;
+		group.path.points[6].settings.enabled = false;
+		group.BuildImmediate();
+		StandIn.Frame();
+		Assert.Equal(new Vector2(7, 0.5f), rail.GetComponent<EdgeCollider2D>().points.Last());
+		Assert.Single(rail.GetComponents<EdgeCollider2D>());
+
+		// A fresh layer whose first point is disabled starts its collider at the second.
+		GeekTerrainGroup fresh = Rails(out rail, out dirt);
+		for (int i = 0; i < 3; i++) fresh.addPoint();
+		fresh.path.points[0].settings.enabled = false;
+		fresh.BuildImmediate();
+		StandIn.Frame();
+		Assert.Equal(new[] { new Vector2(2, 0.5f), new Vector2(3, 0.5f) }, rail.GetComponent<EdgeCollider2D>().points);
 	}
 
 	[Fact]

@@ -20,7 +20,7 @@ public class InventoryMessage:Message{
 /// <summary>
 /// Stores items as one socket per ITEM kind, each keeping a count and a single parked instance.
 /// </summary>
-public class InventoryC : ManlyBehaviour{
+public class InventoryC : ManlyBehaviour, ISerializationCallbackReceiver{
 	public static string ON_ITEM_ADDED = "M_ON_ITEM_ADDED";
 	public static string ON_ITEM_REMOVED = "M_ON_ITEM_REMOVED";
 
