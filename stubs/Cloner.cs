@@ -28,7 +28,7 @@ namespace UnityEngine
 				foreach (FieldInfo f in t.GetFields(Fields))
 				{
 					if (f.IsInitOnly || f.IsNotSerialized || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
-					if (IsEngineType(t) || f.IsPublic || f.IsDefined(typeof(SerializeField), false)) list.Add(f);
+					if (IsEngineType(t) || (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && Kept(f.FieldType)) list.Add(f);
 				}
 			}
 			cache[type] = list;
@@ -47,6 +47,14 @@ namespace UnityEngine
 			return ctor != null ? ctor.Invoke(null) : FormatterServices.GetUninitializedObject(t);
 		}
 		static bool IsList(Type t) { return t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>); }
+		// Types the serializer keeps: values, strings, engine objects, [Serializable] classes, and
+		// arrays and lists of those; not dictionaries, other generic types or plain classes.
+		static bool Kept(Type t)
+		{
+			if (t.IsArray) return Kept(t.GetElementType());
+			if (IsList(t)) return Kept(t.GetGenericArguments()[0]);
+			return !t.IsGenericType && (t.IsValueType || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || IsSerializableClass(t));
+		}
 
 		// Null strings, lists, arrays and [Serializable] classes get empty values, as a freshly
 		// created component or asset has them.

@@ -161,10 +161,11 @@ namespace UnityEngine
 		public float y { get { return m_y; } set { m_y = value; } }
 		public float width { get { return m_w; } set { m_w = value; } }
 		public float height { get { return m_h; } set { m_h = value; } }
-		public float xMin { get { return Math.Min(m_x, m_x + m_w); } set { float r = xMax; m_x = value; m_w = r - value; } }
-		public float xMax { get { return Math.Max(m_x, m_x + m_w); } set { m_w = value - m_x; } }
-		public float yMin { get { return Math.Min(m_y, m_y + m_h); } set { float t = yMax; m_y = value; m_h = t - value; } }
-		public float yMax { get { return Math.Max(m_y, m_y + m_h); } set { m_h = value - m_y; } }
+		// The raw edges, negative sizes included.
+		public float xMin { get { return m_x; } set { float r = xMax; m_x = value; m_w = r - value; } }
+		public float xMax { get { return m_x + m_w; } set { m_w = value - m_x; } }
+		public float yMin { get { return m_y; } set { float t = yMax; m_y = value; m_h = t - value; } }
+		public float yMax { get { return m_y + m_h; } set { m_h = value - m_y; } }
 		public Vector2 position { get { return new Vector2(m_x, m_y); } set { m_x = value.x; m_y = value.y; } }
 		public Vector2 size { get { return new Vector2(m_w, m_h); } set { m_w = value.x; m_h = value.y; } }
 		public Vector2 center

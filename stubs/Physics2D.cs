@@ -181,6 +181,8 @@ namespace UnityEngine
 							Vector2 n = push.normalized;
 							float into = Vector2.Dot(rb.velocity, n);
 							if (into < 0) rb.velocity -= n * into;
+							// Contact and friction stop the spin of a body resting on a collider.
+							rb.angularVelocity = 0;
 						}
 						if (touching.Add(key) && !contacts.Contains(key))
 						{

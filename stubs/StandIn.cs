@@ -75,7 +75,8 @@ namespace UnityEngine
 		}
 
 		internal static void Register(GameObject go) { objects.Add(go); }
-		internal static void Unregister(GameObject go) { objects.Remove(go); }
+		// By reference: a destroyed object equals nothing but null.
+		internal static void Unregister(GameObject go) { objects.RemoveAll(o => ReferenceEquals(o, go)); }
 		internal static List<GameObject> SceneObjects() { return objects.ToList(); }
 
 		internal static void QueueDestroy(Object o) { if (!destroyQueue.Contains(o)) destroyQueue.Add(o); }
