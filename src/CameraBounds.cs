@@ -23,8 +23,8 @@ public class CameraBounds : MonoBehaviour {
 		} 
 	}
 	void Awake(){
-		// A second copy destroys itself, yet it still becomes the instance below.
-		if(_instance != null) Destroy(gameObject);
+		// A second copy destroys itself and leaves the instance as it is.
+		if(_instance != null) { Destroy(gameObject); return; }
 		_instance = this;
 
 		if(cam == null)

@@ -25,8 +25,8 @@ public class DestroyAfterAnimationC : ManlyBehaviour {
             return;
         }
         AnimationClip info = clips[0].clip;
-        // The length of one frame in seconds, e.g. 1/30 at 30 fps.
-        float nextFrameTime = 1.0f / info.frameRate;
+        // The length of one frame as a share of the clip, as normalizedTime counts it.
+        float nextFrameTime = 1.0f / info.frameRate / info.length;
         // Fires when the next frame would pass the end, so the last frame is not shown twice.
         if ((stateInfo.normalizedTime + nextFrameTime) > 1)
         {

@@ -33,15 +33,15 @@ public class LootTable{
 					}
 		
 		for (int i = 0; i < numDrops; i ++) {
-			// Rolls 0..total and takes the first entry whose running total reaches it; weights 1
-			// and 3 give totals 1 and 4, so rolls 0 to 1 pick the first.
-			int rdm = Mathf.RoundToInt( UnityEngine.Random.value * maxProbabillity);
+			// Rolls 0..total-1 and takes the first entry whose running total exceeds it; weights 1
+			// and 3 give totals 1 and 4, so roll 0 picks the first.
+			int rdm = Mathf.FloorToInt( UnityEngine.Random.value * maxProbabillity);
 			int lastProbabillity = 0;
 			int lootIndex = 0;
 			if(debug)Debug.Log("rdm : " +rdm);
 			for(int e = 0; e < lootProbabbillities.Count; e ++){
 
-				if(rdm <= lootProbabbillities[e]){
+				if(rdm < lootProbabbillities[e]){
 					if(debug)Debug.Log("adding "+possibleDrops[e].item.name);
 					lootIndex = e;
 					break; 

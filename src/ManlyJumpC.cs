@@ -53,7 +53,7 @@ public class ManlyJumpC : ManlyBehaviour {
 			getUngrounded();
 	}
 	/// <summary>
-	/// Holding jump adds jumpSustain per call; a zero jumpTimer stops it, and only jetpack mode
+	/// Holding jump adds jumpSustain per call; a zero jumpTimer stops it, and a jetpack never
 	/// counts the timer down.
 	/// </summary>
 	void JumpSustain(JumpC jumpC){
@@ -68,7 +68,7 @@ public class ManlyJumpC : ManlyBehaviour {
 				rb2D.velocity = new Vector2(rb2D.velocity.x,maxJump);
 			}
 		}
-		if(jetpack){
+		if(!jetpack){
 			jumpTimer--;
 		}
 	}

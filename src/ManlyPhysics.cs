@@ -31,8 +31,8 @@ public class ManlyPhysics : ManlyBehaviour {
 			rb2D.velocity= new Vector2(rb2D.velocity.x,maxVelocity.y);
 			Debug.Log("max velocity y reached");
 		}
-		else if(rb2D.velocity.y - gravity*gravityScale*Time.fixedDeltaTime  < maxFallSpeed){
-			rb2D.velocity= new Vector2(rb2D.velocity.x,maxFallSpeed);	
+		else if(rb2D.velocity.y - gravity*gravityScale*Time.fixedDeltaTime  < -maxFallSpeed){
+			rb2D.velocity= new Vector2(rb2D.velocity.x,-maxFallSpeed);	
 		}
 		
 		rb2D.velocity -=  new Vector2(0,gravity*gravityScale*Time.fixedDeltaTime);

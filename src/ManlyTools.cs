@@ -80,11 +80,11 @@ public class ManlyTools{
 		return Mathf.Atan2(vector.y,vector.x)*180/Mathf.PI;
 	}
 	/// <summary>
-	/// Rect takes x, y, width, height, but the last two values here are positions, not sizes.
+	/// The collider's size as a rect centred on its transform.
 	/// </summary>
 	public static Rect getRect(Collider2D collider){
 		Vector3 size = ManlyTools.getCollidersize (collider);
-		return new Rect (collider.transform.position.x - size.x, collider.transform.position.y - size.y, collider.transform.position.x + size.x, collider.transform.position.y + size.y);
+		return new Rect (collider.transform.position.x - size.x / 2, collider.transform.position.y - size.y / 2, size.x, size.y);
 	}
 	
 	public static int getDirection(Rigidbody2D rb, bool countFacing = false){

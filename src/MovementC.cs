@@ -56,7 +56,7 @@ public class MovementC : ManlyBehaviour {
 
     private void EffectTimerElapsed(ManlyTimer timer)
     {
-        if (!jumpC.grounded)
+        if (jumpC != null && !jumpC.grounded)
         {
             return;
         }

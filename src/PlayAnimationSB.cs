@@ -21,8 +21,8 @@ public class PlayAnimationSB : StateMachineBehaviour {
         } else
         {
             timer.duration = delay;
-            // Subscribed again on every entry, so repeated entries add more handlers to the same
-            // timer.
+            // Unsubscribed first, so repeated entries keep one handler on the timer.
+            timer.onElapsed -= HandleonElapsed;
             timer.onElapsed += HandleonElapsed;
             timer.start();
         }

@@ -50,11 +50,11 @@ public class QuadC : MonoBehaviour {
             meshFilter = this.GetComponent<MeshFilter>();
         }
 
-        // Assigns the material only when it differs, since writing renderer.material creates a new
-        // instance.
-        if (renderer.material == null || renderer.material != material)
+        // Assigns the material only when it differs; sharedMaterial is used since reading
+        // renderer.material creates a new instance.
+        if (renderer.sharedMaterial == null || renderer.sharedMaterial != material)
         {
-            renderer.material = material;
+            renderer.sharedMaterial = material;
         }
 
         // Requires segments >= 0; the arrays hold 4 vertices and 6 indices per segment.

@@ -78,9 +78,8 @@ public class SquishyC : ManlyBehaviour {
 		LeanTween.value(gameObject, allignTweenUpdate, currentAllign, Vector4.zero, landSquishTime).setEase(landEasingOut);
 	}
 	void jumpSquishComplete(){
-		// The jump return also uses landSquishTime, so jumpSquishTime only times the first half of
-		// a jump.
-		LeanTween.value(gameObject, squishTweenUpdate, currentSquish, Vector4.one, landSquishTime).setEase(jumpEasingOut);
-		LeanTween.value(gameObject, allignTweenUpdate, currentAllign, Vector4.zero, landSquishTime).setEase(jumpEasingOut);
+		// Second half of the jump: both values ease back to rest over the jump's duration.
+		LeanTween.value(gameObject, squishTweenUpdate, currentSquish, Vector4.one, jumpSquishTime).setEase(jumpEasingOut);
+		LeanTween.value(gameObject, allignTweenUpdate, currentAllign, Vector4.zero, jumpSquishTime).setEase(jumpEasingOut);
 	}
 }

@@ -32,11 +32,13 @@ public class TrackC : ManlyBehaviour
 
     void LateUpdate()
     {
+        if (target == null)
+            return;
+
         float deltaTime = 1;
         if (useDeltaTime)
             deltaTime = Time.deltaTime;
 
-        // Assumes target is set; Start guards against null but this does not.
         float x = Mathf.Lerp(tf.position.x, target.position.x, modifier.x);
         float y = Mathf.Lerp(tf.position.y, target.position.y, modifier.y);
         Vector3 targetPos = new Vector3(x, y, tf.position.z);

@@ -136,6 +136,9 @@ public class AnimationAudioTests : EngineTest
 		Assert.True(animator.GetBool(AnimConstants.flex));
 		StandIn.Frame();
 		Assert.False(animator.GetBool(AnimConstants.flex));
+		MecanimBoolManager.instance.fireBoolOnce(animator, AnimConstants.OTBDigUp, true);
+		Assert.True(animator.GetBool("OTBDigUp"));
+		Assert.False(animator.GetBool("OTBDigDown"));
 	}
 
 	[Fact]

@@ -136,6 +136,8 @@ public class ComponentTests : EngineTest
 
 	// L3
 	class Listener : ManlyBehaviour { }
+	static int staticSum;
+	static void AddStatic(int v) { staticSum += v; }
 
 	[Fact]
 	public void MessagesReachListenersUntilTheFrameAfterRemoval()
@@ -158,6 +160,10 @@ public class ComponentTests : EngineTest
 		Assert.False(a.tryDispatch(b.gameObject, "ADD", 1));
 		Assert.True(b.tryDispatch(a.gameObject, "ADD", 2));
 		Assert.Equal(7, sum);
+		staticSum = 0;
+		a.addMessageListener<int>("STATIC", AddStatic);
+		a.dispatchMessage("STATIC", 3);
+		Assert.Equal(3, staticSum);
 
 		a.removeMessageHandler<int>("ADD", onInt);
 		a.removeMessageHandler("PING", onPlain);
@@ -239,6 +245,12 @@ public class ComponentTests : EngineTest
 		Assert.Contains("M_GET_UNGROUNDED", heard);
 		jump.dispatchMessage<JumpC>(ManlyJumpC.M_SUSTAIN_JUMP, null);
 		Assert.Equal(6.5f, jump.rb2D.velocity.y, 3);
+		// Ten sustains use up the timer; the eleventh adds nothing.
+		for (int i = 0; i < 9; i++) jump.dispatchMessage<JumpC>(ManlyJumpC.M_SUSTAIN_JUMP, null);
+		jump.rb2D.velocity = Vector2.zero;
+		jump.dispatchMessage<JumpC>(ManlyJumpC.M_SUSTAIN_JUMP, null);
+		Assert.Equal(0, jump.rb2D.velocity.y);
+		jump.rb2D.velocity = new Vector2(0, 6.5f);
 		StandIn.Frames(50);
 		Assert.Equal("M_STARTED_FALL", heard[3]);
 		jump.dispatchMessage<JumpC>(ManlyJumpC.M_IMPULSE_JUMP, null);
@@ -270,6 +282,7 @@ public class ComponentTests : EngineTest
 		TrackC track = cam.gameObject.AddComponent<TrackC>();
 		track.target = target.transform;
 		track.speed = 10;
+		new GameObject("untargeted").AddComponent<TrackC>();
 		StandIn.Frames(120);
 		Assert.Equal(10, cam.transform.position.x, 1);
 		Assert.Equal(4, cam.transform.position.y, 1);
@@ -296,7 +309,7 @@ public class ComponentTests : EngineTest
 		Assert.Equal(Vector3.one * 2, ManlyTools.getCollidersize(ball.GetComponent<Collider2D>()));
 		GameObject edge = new GameObject("edge");
 		Assert.Equal(Vector3.zero, ManlyTools.getCollidersize(edge.AddComponent<EdgeCollider2D>()));
-		Assert.Equal(new Rect(-2, -6, 2, 6), ManlyTools.getRect(box.GetComponent<Collider2D>()));
+		Assert.Equal(new Rect(-1, -3, 2, 6), ManlyTools.getRect(box.GetComponent<Collider2D>()));
 
 		Rigidbody2D body = box.AddComponent<Rigidbody2D>();
 		body.velocity = new Vector2(-1, 0);
@@ -470,8 +483,8 @@ public class ComponentTests : EngineTest
 		Assert.Equal(4000, picks.Count);
 		Assert.Equal(new List<int> { 1, 4 }, table.lootProbabbillities);
 		int first = picks.Count(p => p == table.possibleDrops[0]);
-		// A roll of value * 4 rounded to even picks the first drop up to 1.5, 3 in 8.
-		Assert.InRange(first, 1350, 1650);
+		// Weights 1 and 3 pick the first drop 1 in 4.
+		Assert.InRange(first, 850, 1150);
 	}
 
 	// L12

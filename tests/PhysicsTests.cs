@@ -116,7 +116,6 @@ public class PhysicsTests : EngineTest
 		JumpC jump = body.AddComponent<JumpC>();
 		ManlyPhysics physics = body.AddComponent<ManlyPhysics>();
 		physics.gravity = 50;
-		physics.maxFallSpeed = -20;
 		physics.maxVelocity = new Vector3(0, 10);
 		MovementC move = body.AddComponent<MovementC>();
 		move.maxSpeed = new Vector3(5, 5);
@@ -146,5 +145,19 @@ public class PhysicsTests : EngineTest
 
 		StandIn.Frames(3);
 		Assert.True(move.rb2D.velocity.x < 5 * physics.airFrictionModifier);
+
+		// Without a JumpC the walker counts as grounded and raises dust.
+		GameObject walker = new GameObject("walker");
+		walker.AddComponent<Rigidbody2D>().gravityScale = 0;
+		walker.AddComponent<BoxCollider2D>();
+		walker.AddComponent<Animator>();
+		MovementC dusty = walker.AddComponent<MovementC>();
+		dusty.runEffect = StandIn.NewPrefab("dust");
+		dusty.runEffect.AddComponent<SpriteRenderer>();
+		dusty.runEffectInterval = 0.1f;
+		StandIn.Frame();
+		dusty.dispatchMessage(MovementC.M_MOVE_RIGHT, false);
+		StandIn.Frames(10);
+		Assert.NotNull(GameObject.Find("dust"));
 	}
 }

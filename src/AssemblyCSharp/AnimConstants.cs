@@ -39,12 +39,8 @@ namespace AssemblyCSharp{
 	public static int		explode		= Animator.StringToHash("explode");
 
     public static int       OTBDigX = Animator.StringToHash("OTBDigX");
-    /// <summary>
-    /// These two fields hash each other's names: OTBDigUp keys "OTBDigDown" and OTBDigDown keys
-    /// "OTBDigUp".
-    /// </summary>
-    public static int       OTBDigUp = Animator.StringToHash("OTBDigDown");
-    public static int       OTBDigDown = Animator.StringToHash("OTBDigUp");
+    public static int       OTBDigUp = Animator.StringToHash("OTBDigUp");
+    public static int       OTBDigDown = Animator.StringToHash("OTBDigDown");
     
     /// <summary>
     /// The field dig keys the parameter "digging".

@@ -124,9 +124,9 @@ namespace AssemblyCSharp
 					// the cast throws.
 					Callback<T> callback = (Callback<T>)listeners[message][i];
 					
-					// Compares the target's ToString text with "null"; a static callback has a
-					// null Target, and ToString on it throws.
-					if(callback.Target.ToString().Equals("null")){
+					// Compares the target's ToString text with "null"; a static callback has no
+					// Target and is kept.
+					if(callback.Target != null && callback.Target.ToString().Equals("null")){
 						print("callback.target == null ");
 						this.removeMessageHandler(callback,message);
 						continue;

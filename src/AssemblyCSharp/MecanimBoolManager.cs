@@ -25,8 +25,8 @@ namespace AssemblyCSharp
 
         public void fireBoolOnce(Animator anim, int hash, bool value)
         {
-            // Keyed by instance ID, so each Animator gets its own bool set; entries are never
-            // removed, even after the Animator is destroyed.
+            // Keyed by instance ID, so each Animator gets its own bool set; Update drops the entries
+            // of destroyed Animators.
             int id = anim.GetInstanceID();
 
             if (!animBoolManagers.ContainsKey (id))
@@ -38,8 +38,14 @@ namespace AssemblyCSharp
         protected void Update()
         {
             // Resets run in this Update, so bool lifetime is counted in this object's frames.
+            List<int> destroyed = new List<int>();
             foreach (KeyValuePair<int, AnimatorBoolManager> boolMan in animBoolManagers)
-                boolMan.Value.resetBools ();
+                if (boolMan.Value.animator == null)
+                    destroyed.Add(boolMan.Key);
+                else
+                    boolMan.Value.resetBools ();
+            foreach (int id in destroyed)
+                animBoolManagers.Remove(id);
         }
     }
 }

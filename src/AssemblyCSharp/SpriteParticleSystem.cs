@@ -77,9 +77,9 @@ namespace AssemblyCSharp
 
         public virtual GameObject spawn(Vector3 spawnPos)
         {
-            // Always the prefab at currentSpawn, which is never changed here, so only one prefab
-            // is used.
+            // The prefabs take turns, one spawn each.
             GameObject particle = ResourcePool.instance.Fetch(particlePrefabs[currentSpawn]);
+            currentSpawn = (currentSpawn + 1) % particlePrefabs.Count;
 
             //move the particle to the spawn point
             float scale = Mathf.Lerp(scaleMin, scaleMax, UnityEngine.Random.value);

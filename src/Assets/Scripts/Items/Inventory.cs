@@ -102,9 +102,8 @@ public class InventoryC : ManlyBehaviour, ISerializationCallbackReceiver{
             // Newest pickups go to the front of the recent-items buffer, one entry per unit.
             item_buffer.Insert(0, item.item);
         }
-        // Only one entry is trimmed per call, so adding 3 items at once to a full buffer of 4
-        // leaves 6 entries.
-        if(item_buffer.Count > bufferLength)
+        // The oldest entries are trimmed until the buffer fits bufferLength again.
+        while(item_buffer.Count > bufferLength)
         {
             item_buffer.RemoveAt(item_buffer.Count - 1);
         }
