@@ -145,7 +145,7 @@ public class Chunk : MonoBehaviour
         }
         renderer = GetComponent<MeshRenderer>();
         renderer.sortingLayerName = tileLayer.sortingLayer;
-        renderer.sortingLayerID = tileLayer.sortingOrder;
+        renderer.sortingOrder = tileLayer.sortingOrder;
 
         renderer.material = tileMaterial;
         if (Application.isEditor)
@@ -298,7 +298,7 @@ public class Chunk : MonoBehaviour
     public void refreshMesh()
     {
         renderer.sortingLayerName = tileLayer.sortingLayer;
-        renderer.sortingLayerID = tileLayer.sortingOrder;
+        renderer.sortingOrder = tileLayer.sortingOrder;
 
         // Clearing first keeps the old triangles from indexing past a shorter new vertex array.
         mesh.Clear();

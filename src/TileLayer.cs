@@ -86,6 +86,10 @@ public class TileLayer : AssemblyCSharp.TileStorage
 		// mapX * mapY entries; a 10x10 map needs 100.
 		if (colliders == null || colliders.Length < mapX * mapY)
 		{
+			// The old colliders' indices no longer fit the grown map, so they go with their array.
+			if (colliders != null)
+				foreach (GameObject c in colliders)
+					DestroyImmediate(c);
 			colliders = new GameObject[mapX * mapY];
 
 			if (colliderHolder == null)
@@ -218,7 +222,7 @@ public class TileLayer : AssemblyCSharp.TileStorage
 			Debug.Log("resizing tilegrid Y from " + - chunkStorage[chunkX].negativeChunks.Length + " to " + (chunkY - 1));
 			chunkStorage.resize(chunkCollumns, chunkY - 1);
 
-			startY = (chunkY - 1) * chunkSize;
+			startY = chunkY * chunkSize;
 		}
 
 		
@@ -252,6 +256,7 @@ public class TileLayer : AssemblyCSharp.TileStorage
 		int x = 0;
 		int y = 0;
 
+		if (colliders != null)
 		foreach (GameObject c in colliders)
 		{
 			DestroyImmediate(c);
@@ -263,9 +268,8 @@ public class TileLayer : AssemblyCSharp.TileStorage
 		{
 			for (x = 0; x < mapX; x++)
 			{
-				// Only tiles with a non-negative value get a collider; the last row, y == mapY -
-				// 1, never gets one here.
-				if (getTileValue(x, y) >= 0 && x >= 0 && x < mapX && y >= 0 && y < mapY - 1 &&
+				// Only tiles with a non-negative value get a collider.
+				if (getTileValue(x, y) >= 0 && x >= 0 && x < mapX && y >= 0 && y < mapY &&
 				    colliders[y * mapX + x] == null)
 				{
 					setCollider(x, y, true);
@@ -388,7 +392,16 @@ public class TileLayer : AssemblyCSharp.TileStorage
 			col.isStatic = true;
 			if (colliderHolder == null)
 			{
-				colliderHolder = transform.FindChild("colliders").gameObject;
+				// Build's holder, or a new one made as Build makes it when destroyColliders took it.
+				Transform holder = transform.FindChild("tilecolliders");
+				if (holder != null)
+					colliderHolder = holder.gameObject;
+				else
+				{
+					colliderHolder = new GameObject("tilecolliders");
+					colliderHolder.AddComponent<TileColliderHolderC>().tilegrid = tilegrid;
+					colliderHolder.transform.parent = transform;
+				}
 			}
 
 			col.transform.parent = colliderHolder.transform;
@@ -830,6 +843,8 @@ public class TileLayer : AssemblyCSharp.TileStorage
 	/// </summary>
 	public void clearChunks()
 	{
+		if (chunkStorage == null)
+			return;
 
 		for (int x = NegativeChunkCollumns; x < chunkCollumns; x++)
 		{
@@ -839,7 +854,8 @@ public class TileLayer : AssemblyCSharp.TileStorage
 				Debug.Log("trying to destroy chunk [" + x + " , " + y + " ] of total [" + chunkStorage.Length + " , ");
 				Debug.Log("! destroying chunk : " + chunk);
 				
-				DestroyImmediate(chunk.gameObject);
+				if (chunk != null)
+					DestroyImmediate(chunk.gameObject);
 			}
 		}
 
@@ -920,8 +936,7 @@ public class TileLayer : AssemblyCSharp.TileStorage
 	}
 
 	/// <summary>
-	/// Returns world coordinates snapped down to the tile grid, scaled back by tileMeshSize; it
-	/// equals the tile index only when tileMeshSize is 1.
+	/// Returns the index of the tile under the world coordinates, tileMeshSize units a tile.
 	/// </summary>
 	public Vector2 worldToTileVec(float worldX, float worldY, bool invertY)
 	{
@@ -932,8 +947,8 @@ public class TileLayer : AssemblyCSharp.TileStorage
 		}
 
 		
-			return new Vector2(Mathf.Floor((worldX / tileMeshSize)) * tileMeshSize,
-			                   Mathf.Floor((worldY / tileMeshSize)) * tileMeshSize);
+			return new Vector2(Mathf.Floor((worldX / tileMeshSize)),
+			                   Mathf.Floor((worldY / tileMeshSize)));
 
 	}
 
@@ -961,7 +976,7 @@ public class TileLayer : AssemblyCSharp.TileStorage
 
 	public int getTileType(int tx, int ty)
 	{
-		return Mathf.FloorToInt((getTileValue(tx, ty) / 16));
+		return Mathf.FloorToInt((getTileValue(tx, ty) / 16f));
 	}
 
 	/// <summary>

@@ -9,12 +9,12 @@ public class TileTerrainTests : EngineTest
 {
 	static readonly Material sheet = new Material(Shader.Find("Sprites/Default")) { mainTexture = new Texture2D(256, 256) };
 
-	static Tilegrid Grid(int layers = 1)
+	static Tilegrid Grid(int layers = 1, int mapY = 20)
 	{
 		Tilegrid grid = new GameObject("grid").AddComponent<Tilegrid>();
 		grid.tileMaterial = sheet;
 		grid.mapX = 25;
-		grid.mapY = 20;
+		grid.mapY = mapY;
 		grid.chunkSize = 10;
 		grid.layers = layers;
 		grid.Init();
@@ -51,8 +51,14 @@ public class TileTerrainTests : EngineTest
 		Assert.Equal(37, grid.getTile(0, 5 * 25 + 22));
 		Assert.Equal(2, grid.getTileType(0, 22, 5));
 		Assert.Equal(-1, grid.getTileValue(0, 30, 5));
+		Assert.Equal(-1, grid.getTileType(0, 30, 5));
+		// A partial chunk row holds tiles too.
+		Assert.Equal(22, Grid(1, 25).setTile(0, 3, 22, 7, true).yIndex);
 
 		Chunk chunk = grid.getChunk(0, 2, 0);
+		layer.sortingOrder = 5;
+		layer.Build();
+		Assert.Equal(5, chunk.GetComponent<MeshRenderer>().sortingOrder);
 		Assert.Equal(99, chunk.emptyTiles);
 		Assert.Equal(53, chunk.VectorToIndex(new Vector2(3, 5)));
 		StandIn.Frame();
@@ -75,12 +81,32 @@ public class TileTerrainTests : EngineTest
 
 		Assert.Equal(new Vector2(3.5f, -2.5f), grid.tileToWorld(0, 3, 2, true, true));
 		Assert.Equal(new Vector2(3, 2), grid.worldToTileVec(0, 3.7f, -2.2f, true));
+		layer.tileMeshSize = 2;
+		Assert.Equal(new Vector2(3, 2), grid.worldToTileVec(0, 7.4f, -4.2f, true));
+		layer.tileMeshSize = 1;
+		layer.setTile(1, 1, 3);
+		GameObject oldCollider = layer.setCollider(1, 1, true);
 		Chunk grown = layer.addChunk(3, 0, true);
 		Assert.Equal(40, layer.mapX);
 		Assert.Same(grown, layer.getChunk(3, 0));
 		layer.Build();
 		Assert.NotNull(layer.getChunk(3, 1));
 		Assert.Equal(35, layer.setTile(35, 1, 3, false).xIndex);
+		// Growing resets the collider slots, and the old collider goes with them.
+		Assert.True(oldCollider == null);
+		// Widening the negative side keeps the rows its columns hold.
+		ChunkStorage storage = new ChunkStorage(-1, 0, 1, 3);
+		storage[-1, 2] = grown;
+		storage.resize(-2, 1);
+		Assert.Same(grown, storage[-1, 2]);
+
+		Chunk edge = layer.addChunk(4, 0);
+		Chunk above = layer.addChunk(0, -1);
+		Assert.Same(above, layer.getChunk(0, -1));
+		Assert.Equal(-10, layer.startY);
+		layer.clear();
+		layer.clear();
+		Assert.True(edge == null && grown == null && above == null);
 	}
 
 	[Fact]
@@ -130,14 +156,16 @@ public class TileTerrainTests : EngineTest
 		grid.placeColliders();
 		Assert.True(grid.hasCollider(0, 6, 0));
 		Assert.Equal(new Vector3(56.5f, -0.5f), grid.getCollider(0, 6, 0).transform.position);
-		// The last row gets none, so the fill's collider there goes.
+		// The fill's collider in the last row is replaced like the others.
 		Assert.True(lastRow == null);
-		Assert.False(grid.hasCollider(0, 6, 19));
+		Assert.True(grid.hasCollider(0, 6, 19));
 		grid.setCollider(0, 6, 0, false);
 		Assert.False(grid.hasCollider(0, 6, 0));
 		GameObject collider = grid.getCollider(0, 7, 0);
 		grid.destroyColliders();
 		Assert.True(collider == null);
+		grid.placeColliders();
+		Assert.True(grid.hasCollider(0, 7, 0));
 
 		// With tile (0, 0) empty, tile (1, 1) has the chunk's quad 10.
 		grid.setTile(0, 0, 0, -1, -1);

@@ -115,9 +115,20 @@ namespace AssemblyCSharp
                         negativeCollection[i] = new ChunkCollection(newRows, newRows);
 
                     for (int j = 0; j < newRows; j++)
-                        if (negativeCollection[i].Length >= j)
+                        if (j >= negativeCollection[i].Length)
                             System.Array.Resize(ref negativeCollection[i].chunks, newRows);
                 }
+            }
+
+            // Negative newRows grows every column's negative side to that many rows.
+            if (newRows < 0)
+            {
+                foreach (ChunkCollection column in collection)
+                    if (column.negativeLength < -newRows)
+                        System.Array.Resize(ref column.negativeChunks, -newRows);
+                foreach (ChunkCollection column in negativeCollection)
+                    if (column.negativeLength < -newRows)
+                        System.Array.Resize(ref column.negativeChunks, -newRows);
             }
         }
 
@@ -151,9 +162,9 @@ namespace AssemblyCSharp
 
         public void Reset()
         {
-            // Starts loopPos at minus the negative column count, so stepping begins on the
-            // negative side.
-            loopPos = -negativeCollection.Length;
+            // Starts loopPos one before minus the negative column count, so stepping begins on
+            // the outermost negative column.
+            loopPos = -negativeCollection.Length - 1;
         }
 
         public object Current
@@ -161,7 +172,7 @@ namespace AssemblyCSharp
             get
             {
                 if (loopPos < 0)
-                    return negativeCollection[Mathf.Abs(loopPos)];
+                    return negativeCollection[Mathf.Abs(loopPos) - 1];
                 else return collection[loopPos];
             }
         }
@@ -247,7 +258,7 @@ namespace AssemblyCSharp
 
         public void Reset()
         {
-            loopPos = -negativeChunks.Length;
+            loopPos = -negativeChunks.Length - 1;
         }
 
         public object Current
@@ -255,7 +266,7 @@ namespace AssemblyCSharp
             get
             {
                 if (loopPos < 0)
-                    return negativeChunks[Mathf.Abs(loopPos)];
+                    return negativeChunks[Mathf.Abs(loopPos) - 1];
                 else return chunks[loopPos];
             }
         }

@@ -148,17 +148,16 @@ namespace AssemblyCSharp
 		{
 			int tX = 0;
 			int tY = 0;
-            // The colliders live in layer 0. Throws if they are null, for example right after
-            // destroyColliders.
-            foreach (GameObject g in tileLayers[0].colliders)
-                DestroyImmediate(g);
+            // The colliders live in layer 0; right after destroyColliders there are none.
+            if (tileLayers[0].colliders != null)
+                foreach (GameObject g in tileLayers[0].colliders)
+                    DestroyImmediate(g);
             // One slot per tile, indexed as y * mapX + x.
             tileLayers[0].colliders = new GameObject[mapX * mapY];
-            // The bounds check excludes the last row (tY < mapY - 1), so that row never gets a
-            // collider; tiles with a negative value are treated as empty.
+            // Tiles with a negative value are treated as empty.
             for (tY = 0; tY < mapY; tY++)
                 for (tX = 0; tX < mapX; tX++)
-                    if (getTileValue(0, tX, tY) >= 0 && tX >= 0 && tX < mapX && tY >= 0 && tY < mapY - 1 && tileLayers[0].colliders[tY * mapX + tX] == null)
+                    if (getTileValue(0, tX, tY) >= 0 && tX >= 0 && tX < mapX && tY >= 0 && tY < mapY && tileLayers[0].colliders[tY * mapX + tX] == null)
 						setCollider(0, tX, tY, true);
 		}
 
