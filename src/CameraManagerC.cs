@@ -49,8 +49,9 @@ public class CameraManagerC : ManlyBehaviour {
 		TalteNix.GeekUtils.GizmosDrawRect(ManlyTools.getCamRect(),Color.white);
 	}
 	void LateUpdate(){
-		// Skips work while paused so the camera does not drift toward the target.
-		if(Time.timeScale == 0) return;
+		// Skips work while paused so the camera does not drift toward the target, and while
+		// there is no target to follow.
+		if(Time.timeScale == 0 || target == null) return;
 
 		smartRect.center = (Vector2)tf.position + smartRectOffset;
 

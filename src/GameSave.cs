@@ -48,8 +48,12 @@ public class GameSave
 
 					Debug.Log ("file: " + file);
 					Debug.Log ("canRead? " + file.CanRead + " , canWrite ? " + file.CanWrite);
-					_instance = (GameSave)bf.Deserialize (file);
-					file.Close ();
+					// The file is closed even when the binder refuses it.
+					try {
+						_instance = (GameSave)bf.Deserialize (file);
+					} finally {
+						file.Close ();
+					}
 				} else {
 					_instance.Save ();
 				}

@@ -121,7 +121,7 @@ public class MineGameManager: ManlyBehaviour {
 			players[i].maxVelocity+= speedIncrease * Time.deltaTime;
 			
 			if(players[i].maxVelocity > currentbiome.maxSpeed){
-				players[i].maxVelocity = Mathf.Lerp(players[i].maxVelocity,currentbiome.maxSpeed,Time.timeScale*10);
+				players[i].maxVelocity = Mathf.Lerp(players[i].maxVelocity,currentbiome.maxSpeed,Time.deltaTime*10);
 			}
 			
 			distance = players[i].transform.position.x;
@@ -141,6 +141,8 @@ public class MineGameManager: ManlyBehaviour {
 		if(currentSection > section){
 			section = currentSection;
 
+			// The last section's copy goes, so copies don't pile up over a run.
+			Destroy(currentbiome);
 			SetBiome(Random.Range(0,biomes.Length));
 
 		}

@@ -45,12 +45,12 @@ public class PlayerControllerC : Controller {
 		}
 			
 		
-		// A and D are also tested here, so on player 2 one key both rotates and moves.
-		if(stick.y  < -deadzoneX || ID == 2 && Input.GetKey(KeyCode.A))
+		// Player 2 moves with W and S, apart from the keys that rotate.
+		if(stick.y  < -deadzoneX || ID == 2 && Input.GetKey(KeyCode.W))
 		{
 			dispatchMessage(MovementC.M_MOVE_UP,false);
 		}
-		else if(stick.y  > deadzoneX || ID == 2 && Input.GetKey(KeyCode.D))
+		else if(stick.y  > deadzoneX || ID == 2 && Input.GetKey(KeyCode.S))
 		{
 			dispatchMessage(MovementC.M_MOVE_DOWN,false);
 		}

@@ -245,7 +245,7 @@ namespace UnityEngine
 		public static int frameCount { get { return StandIn.frameCount; } }
 	}
 
-	public enum KeyCode { None, A, D, Space, Escape, Return, LeftArrow, RightArrow, UpArrow, DownArrow, Mouse0, Mouse1 }
+	public enum KeyCode { None, A, D, S, W, Space, Escape, Return, LeftArrow, RightArrow, UpArrow, DownArrow, Mouse0, Mouse1 }
 
 	public static class Input
 	{

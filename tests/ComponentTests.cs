@@ -283,6 +283,7 @@ public class ComponentTests : EngineTest
 		track.target = target.transform;
 		track.speed = 10;
 		new GameObject("untargeted").AddComponent<TrackC>();
+		new GameObject("untargeted").AddComponent<CameraManagerC>();
 		StandIn.Frames(120);
 		Assert.Equal(10, cam.transform.position.x, 1);
 		Assert.Equal(4, cam.transform.position.y, 1);

@@ -161,6 +161,16 @@ public class GameTests : EngineTest
 		StandIn.Frames(5);
 		Assert.False(jump.grounded);
 		Assert.True(cart.rb2D.angularVelocity < 0);
+
+		// Player 2's D spins the cart without moving it down.
+		cart.GetComponent<PlayerControllerC>().ID = 2;
+		int down = 0;
+		cart.addMessageListener<bool>(MovementC.M_MOVE_DOWN, b => down++);
+		StandIn.SetAxis("L_XAxis_1", 0);
+		cart.rb2D.angularVelocity = 0;
+		Press("D");
+		Assert.True(cart.rb2D.angularVelocity < 0);
+		Assert.Equal(0, down);
 	}
 
 	[Fact]
