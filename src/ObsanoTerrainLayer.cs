@@ -418,9 +418,8 @@ public class ObsanoTerrainLayer : ObsanoPathHolder
 
         // Is settings for full scale
         ObsanoPathPoint point = path.points[i];
-        // The check is greater than 0, so graphic 0 falls back to settings.scale.y, unlike
-        // getWidth, which uses 0 or greater.
-        if (settings.useTextureSize && point.settings.graphicID[0] > 0) {
+        // Any graphic, 0 included, gives its texture height, as in getWidth.
+        if (settings.useTextureSize && point.settings.graphicID[0] >= 0) {
             float height = getHeightForGraphic(point.settings.graphicID[0]);
             return height;
         }

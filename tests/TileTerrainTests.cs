@@ -252,6 +252,12 @@ public class TileTerrainTests : EngineTest
 		group.removePointAt(0);
 		Assert.Equal(2, rail.path.Length);
 		Assert.Equal(2, dirt.path.Length);
+
+		// Inserting in front of a lone point places the new one beside it.
+		ObsanoPathHolder single = new GameObject("single").AddComponent<ObsanoPathHolder>();
+		single.addPoint();
+		Assert.Equal(new Vector3(2, 0), single.addPointAt(0).position);
+		Assert.Equal(2, single.path.Length);
 	}
 
 	[Fact]
@@ -297,9 +303,11 @@ public class TileTerrainTests : EngineTest
 		GeekTerrainGroup fresh = Rails(out rail, out dirt);
 		for (int i = 0; i < 3; i++) fresh.addPoint();
 		fresh.path.points[0].settings.enabled = false;
+		// Sized by its texture, graphic 0 (256 px at 100 px a unit) puts the edge 1.28 high.
+		rail.settings.useTextureSize = true;
 		fresh.BuildImmediate();
 		StandIn.Frame();
-		Assert.Equal(new[] { new Vector2(2, 0.5f), new Vector2(3, 0.5f) }, rail.GetComponent<EdgeCollider2D>().points);
+		Assert.Equal(new[] { new Vector2(2, 1.28f), new Vector2(3, 1.28f) }, rail.GetComponent<EdgeCollider2D>().points);
 	}
 
 	[Fact]

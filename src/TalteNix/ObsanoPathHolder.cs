@@ -111,9 +111,10 @@ namespace TalteNix {
             Vector3 pos = Vector3.zero;
             int[] uvs = new int[1];
             if (path.Length > 0) {
+                // Before the insertion the right neighbour of index 0 is still at index 0.
                 int indexa = index - 1;
                 if (indexa < 0) {
-                    indexa = index + 1;
+                    indexa = index;
                 }
                 ObsanoPathPoint lastPoint = path.points[indexa];
                 uvs = lastPoint.settings.graphicID.ToArray();
@@ -121,8 +122,8 @@ namespace TalteNix {
             }
             ObsanoPathPoint point = path.AddPointAt(index, pos + new Vector3(1f, 0f, 0f), uvs);
             // Index 0 reads index + 1, which after insertion is the old first point; this needs at
-            // least three points after insertion.
-            if (copySettings && path.Length > 2) {
+            // least two points after insertion.
+            if (copySettings && path.Length > 1) {
                 int indexa = index - 1;
                 if (indexa < 0) {
                     indexa = index + 1;
