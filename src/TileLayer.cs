@@ -257,9 +257,11 @@ public class TileLayer : AssemblyCSharp.TileStorage
 		int y = 0;
 
 		if (colliders != null)
-		foreach (GameObject c in colliders)
 		{
-			DestroyImmediate(c);
+			foreach (GameObject c in colliders)
+			{
+				DestroyImmediate(c);
+			}
 		}
 
 		colliders = new GameObject[mapX * mapY];
