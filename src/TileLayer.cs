@@ -86,19 +86,13 @@ public class TileLayer : AssemblyCSharp.TileStorage
 		// mapX * mapY entries; a 10x10 map needs 100.
 		if (colliders == null || colliders.Length < mapX * mapY)
 		{
-			// The old colliders' indices no longer fit the grown map, so they go with their array.
+			// The old colliders' indices no longer fit the grown map, so they go with their holder.
 			if (colliders != null)
-				foreach (GameObject c in colliders)
-					DestroyImmediate(c);
+				destroyColliders();
 			colliders = new GameObject[mapX * mapY];
 
 			if (colliderHolder == null)
-			{
-				colliderHolder = new GameObject("tilecolliders");
-				var holder = colliderHolder.AddComponent<TileColliderHolderC>();
-				holder.tilegrid = tilegrid;
-				colliderHolder.transform.parent = transform;
-			}
+				createColliderHolder();
 
 			print("resetting colliders");
 		}
@@ -394,16 +388,12 @@ public class TileLayer : AssemblyCSharp.TileStorage
 			col.isStatic = true;
 			if (colliderHolder == null)
 			{
-				// Build's holder, or a new one made as Build makes it when destroyColliders took it.
+				// Build's holder, or a new one when destroyColliders took it.
 				Transform holder = transform.FindChild("tilecolliders");
 				if (holder != null)
 					colliderHolder = holder.gameObject;
 				else
-				{
-					colliderHolder = new GameObject("tilecolliders");
-					colliderHolder.AddComponent<TileColliderHolderC>().tilegrid = tilegrid;
-					colliderHolder.transform.parent = transform;
-				}
+					createColliderHolder();
 			}
 
 			col.transform.parent = colliderHolder.transform;
@@ -454,6 +444,14 @@ public class TileLayer : AssemblyCSharp.TileStorage
 		}
 
 		return null;
+	}
+
+	void createColliderHolder()
+	{
+		colliderHolder = new GameObject("tilecolliders");
+		var holder = colliderHolder.AddComponent<TileColliderHolderC>();
+		holder.tilegrid = tilegrid;
+		colliderHolder.transform.parent = transform;
 	}
 
 	public void destroyColliders()

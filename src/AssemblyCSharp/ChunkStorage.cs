@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Collections;
+using System.Linq;
 
 namespace AssemblyCSharp
 {
@@ -122,14 +123,9 @@ namespace AssemblyCSharp
 
             // Negative newRows grows every column's negative side to that many rows.
             if (newRows < 0)
-            {
-                foreach (ChunkCollection column in collection)
+                foreach (ChunkCollection column in collection.Concat(negativeCollection))
                     if (column.negativeLength < -newRows)
                         System.Array.Resize(ref column.negativeChunks, -newRows);
-                foreach (ChunkCollection column in negativeCollection)
-                    if (column.negativeLength < -newRows)
-                        System.Array.Resize(ref column.negativeChunks, -newRows);
-            }
         }
 
         public int negativeLength
