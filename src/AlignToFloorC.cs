@@ -49,7 +49,7 @@ public class AlignToFloorC : ManlyBehaviour {
 
 		Vector3 groundOrigin = center;
 
-		Vector2 raycastEnd = (Vector2)(groundOrigin - new Vector3(0,groundRayLength) + velocity);
+		Vector2 raycastEnd = groundOrigin - new Vector3(0,groundRayLength) + velocity;
 
 		Debug.DrawLine(groundOrigin,raycastEnd,Color.cyan);
 

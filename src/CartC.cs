@@ -25,7 +25,7 @@ public class CartC : ManlyBehaviour {
 		Vector3 playerPos = tf.position + (Vector3)collider2D.offset;
 		
 		Vector3 groundOrigin = playerPos;
-		Vector2 raycastEnd = (Vector2)(groundOrigin - new Vector3(0,groundRayLength));
+		Vector2 raycastEnd = groundOrigin - new Vector3(0,groundRayLength);
 		
 		Debug.DrawLine(groundOrigin,raycastEnd,Color.blue);
 		

@@ -58,7 +58,7 @@ public class ManlyTools{
 	public static Vector3 getCollidersize(Collider2D collider){
 		// Exact type check, so subclasses and other collider types get Vector3.zero.
 		if (collider.GetType () == typeof(BoxCollider2D)) {
-			return ((BoxCollider2D)collider).bounds.size;
+			return collider.bounds.size;
 				}
 		if (collider.GetType () == typeof(CircleCollider2D)) {
 						// Uses the local radius without the transform's scale, unlike the box
@@ -74,7 +74,7 @@ public class ManlyTools{
 		/// </summary>
 		public static Vector2 AngleToV2(float angle)
 	{
-				return new Vector2 ((float)Mathf.Cos(angle), (float)Mathf.Sin(angle));
+				return new Vector2 (Mathf.Cos(angle), Mathf.Sin(angle));
 		}
 	public static float Angle(Vector2 vector){
 		return Mathf.Atan2(vector.y,vector.x)*180/Mathf.PI;
@@ -116,12 +116,12 @@ public class ManlyTools{
 
 	public static Vector2 getDirectionVec(Rigidbody2D rb2D, bool b)
 	{
-		return new Vector2((float) ManlyTools.getDirection(rb2D,b),0);
+		return new Vector2(ManlyTools.getDirection(rb2D,b),0);
 	
 	}
 
 	public static Vector2 getDirectionVec(Rigidbody rb3D, bool b)
 	{
-		return new Vector2((float) ManlyTools.getDirection(rb3D,b),0);
+		return new Vector2(ManlyTools.getDirection(rb3D,b),0);
 	}
 }

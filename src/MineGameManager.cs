@@ -41,7 +41,7 @@ public class MineGameManager: ManlyBehaviour {
 		// A random offset gives every run a different rail layout.
 		rails.offset = Random.value * 10000;
 
-		GameObject player = (GameObject)Instantiate(SessionData.instance.getCharData(0).playerPrefab);
+		GameObject player = Instantiate(SessionData.instance.getCharData(0).playerPrefab);
 		player.transform.position = spawnPos.position;
 
 		players = new CartC[1];
@@ -197,7 +197,7 @@ public class MineGameManager: ManlyBehaviour {
 	
 	}
 	void SetBiome(int biomeID){
-		currentbiome = (Biome)Instantiate(biomes[biomeID]);
+		currentbiome = Instantiate(biomes[biomeID]);
 		currentbiome.player = players[0];
 		
 		Debug.Log("new biome " + currentbiome);

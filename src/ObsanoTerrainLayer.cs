@@ -183,7 +183,7 @@ public class ObsanoTerrainLayer : ObsanoPathHolder
 
         Vector3 v = Vector3.zero;
         if (i < path.Length) {
-            v = (Vector3)path.getVector(i);
+            v = path.getVector(i);
         }
 
         // The global split switch and locked values override the computed count, and a point's own
@@ -225,11 +225,11 @@ public class ObsanoTerrainLayer : ObsanoPathHolder
                 }
             }
 
-            Vector2 xw = (Vector2)(v.normalized * width);
+            Vector2 xw = v.normalized * width;
             
             int texID = getGraphicFor(i, count);
             Rect rect = terrainData.sprites[texID].rect;
-            Vector2 spacer = (Vector2)(v.normalized * (count * point.settings.spacing));
+            Vector2 spacer = v.normalized * (count * point.settings.spacing);
 
             
             Vector2 x = path.getPos(i, false) + xw * count + spacer;
@@ -242,13 +242,13 @@ public class ObsanoTerrainLayer : ObsanoPathHolder
                     x = path.getPos(i, false) + (Vector2)v.normalized * getWidthToSegment(i, count) + spacer; 
                 }
                 if(settings.splitSegments) {
-                    xw = (Vector2)(v.normalized * getWidth(i, count));
+                    xw = v.normalized * getWidth(i, count);
                 }
             }
 
             z = x + xw;
 
-            Vector2 normal = VectorUtils.Normal((Vector2)v, false);
+            Vector2 normal = VectorUtils.Normal(v, false);
 
             // Height is affected by pathpoint y scale
             float height = getHeight(i, count);

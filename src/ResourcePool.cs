@@ -32,7 +32,7 @@ public class ResourcePool : MonoBehaviour {
 		pool.Add(key,new List<GameObject>());
 		if(obj !=null){
 			for(int i =0; i < preFill;i++){
-				GameObject temp =  GameObject.Instantiate(obj)as GameObject;
+				GameObject temp =  GameObject.Instantiate(obj);
 				temp.name= obj.name;
 				temp.SetActive(false);
 				pool[key].Add(temp);
@@ -90,7 +90,7 @@ public class ResourcePool : MonoBehaviour {
 		public GameObject Fetch(GameObject ob)
 		{
 		if(!pool.ContainsKey(ob.name) || pool[ob.name].Count  < 1){
-				GameObject instance = Instantiate(ob) as GameObject;
+				GameObject instance = Instantiate(ob);
 				instance.name = ob.name;
 				return instance;
 			}

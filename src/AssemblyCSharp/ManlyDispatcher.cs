@@ -19,7 +19,7 @@ namespace AssemblyCSharp
 
 		public void addMessageListener<T>(Callback<T> callback,string type)
 		{
-			if(!listeners.ContainsKey((string)type))
+			if(!listeners.ContainsKey(type))
 			{
 				listeners.Add(type,new List<Delegate>());
 			}
@@ -30,7 +30,7 @@ namespace AssemblyCSharp
 		}
 		public void addMessageListener(Callback callback,string type)
 		{
-			if(!listeners.ContainsKey((string)type))
+			if(!listeners.ContainsKey(type))
 			{
 				listeners.Add(type,new List<Delegate>());
 			}
@@ -47,7 +47,7 @@ namespace AssemblyCSharp
 
 		public void removeMessageHandler<T>(Callback<T> callback,string type)
 		{
-			if(!removeList.ContainsKey((string)type))
+			if(!removeList.ContainsKey(type))
 			{
 				removeList.Add(type,new List<Delegate>());
 			}
@@ -58,7 +58,7 @@ namespace AssemblyCSharp
 		}
 		public void removeMessageHandler(Callback callback,string type)
 		{
-			if(!removeList.ContainsKey((string)type))
+			if(!removeList.ContainsKey(type))
 			{
 				removeList.Add(type,new List<Delegate>());
 			}

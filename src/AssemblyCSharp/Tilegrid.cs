@@ -443,7 +443,7 @@ namespace AssemblyCSharp
             // sheet width.
             int posY = Mathf.FloorToInt((tileLocation / 16));
             int posX = Mathf.FloorToInt((tileLocation - posY * 16));
-            float onePixel = 1.0f / (float)texture.width;
+            float onePixel = 1.0f / texture.width;
             float saveExtrude = onePixel * extrude;
             float tX = (posX) * shiftFactor;
             float tXn = (posX) * shiftFactor + shiftFactor;

@@ -250,7 +250,7 @@ namespace TalteNix {
                 return settings.lockedSplit;
             }
             
-            Vector3 v = (Vector3)path.getVector(i);
+            Vector3 v = path.getVector(i);
             float spacing = point.settings.spacing;
             float width = getWidth(i) + spacing;
             float magnitude = v.magnitude;

@@ -57,7 +57,7 @@ namespace Assets.Scripts.Items
 
 	        if (pickupEffectPrefab != null)
 	        {
-		        GameObject particle = (GameObject)Instantiate(pickupEffectPrefab);
+		        GameObject particle = Instantiate(pickupEffectPrefab);
 		        particle.transform.position = transform.position;
 	        }
 
@@ -70,7 +70,7 @@ namespace Assets.Scripts.Items
 		        grantSelf = true;
 	        }
 	        else
-		        item = (GameObject)Instantiate(item);
+		        item = Instantiate(item);
 
 	        ItemC itemC = item.GetComponent<ItemC>();
 	        inven.AddItem(itemC, quantity, destroyOnPickup);
