@@ -50,8 +50,8 @@ public class ManlyTools{
 	public static float getStickAngle(String stickSide, int controllerID)
 	{
 		Vector2 v = ManlyTools.getStickVec(stickSide,controllerID);
-		// 57.29578 turns radians into degrees, so the result runs from -180 to 180.
-		float angle = Mathf.Atan2(v.y,  v.x) * 57.29578f;
+		// In degrees, so the result runs from -180 to 180.
+		float angle = Mathf.Atan2(v.y,  v.x) * Mathf.Rad2Deg;
 		return angle;
 	}
 

@@ -86,7 +86,7 @@ namespace AssemblyCSharp{
 			int i = 0;
 			float xpos =0f;
 			float ypos = 0f;
-			for( float angle = 0; angle < 2*Mathf.PI; angle += 0.1f ) {
+			for( float angle = 0; angle < 2*Mathf.PI; angle += deltaTheta ) {
 				xpos = r*Mathf.Cos( angle );
 				ypos = r*Mathf.Sin( angle );
 				Vector3 pos = new Vector3(xpos,ypos, 0);
