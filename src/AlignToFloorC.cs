@@ -39,7 +39,6 @@ public class AlignToFloorC : ManlyBehaviour {
 
 
 
-		Vector3 playerBoundSize = collider2D.bounds.size;
 		Vector3 playerPos = tf.position + (Vector3)collider2D.offset;
 
 		Vector3 velocity = new Vector3(rb2D.velocity.x * predictModifier.x,rb2D.velocity.y * predictModifier.y);
@@ -67,7 +66,6 @@ public class AlignToFloorC : ManlyBehaviour {
 
 			Vector2 v = hit.normal;
 			float angle = Mathf.Atan2(v.y,v.x) * Mathf.Rad2Deg;
-			float rotationDiff = Mathf.Abs(maxRotation - angle);
 
 
 			// The normal's angle minus 90 gives the surface tilt; a flat floor (normal at 90)

@@ -21,7 +21,6 @@ public class CartC : ManlyBehaviour {
 		base.Update();
 	
 	
-		Vector3 playerBoundSize = collider2D.bounds.size;
 		Vector3 playerPos = tf.position + (Vector3)collider2D.offset;
 		
 		Vector3 groundOrigin = playerPos;
@@ -33,11 +32,7 @@ public class CartC : ManlyBehaviour {
 		if(hit.collider != null  && jumpC.grounded){
 			sparkParticles.enableEmission = true;
 
-			Vector2 v = hit.normal;
-			float angle = Mathf.Atan2(v.y,v.x) * Mathf.Rad2Deg;
-
 			Vector2 normal = TalteNix.VectorUtils.RightNormal(hit.normal,true);
-			Vector2 proj = Vector3.Project(rb2D.velocity,normal);
 			// Adds speed along the rail tangent; only the x part is kept and capped at
 			// maxVelocity, the y velocity stays from physics.
 			Vector2 endSpeed = rb2D.velocity + normal * speed;

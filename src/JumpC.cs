@@ -75,31 +75,26 @@ public class JumpC : ManlyBehaviour {
         {
             return;
         }
-        Vector2 boundsSize = new Vector2();
-        Vector2 boundsCenter = new Vector2();
+        Vector2 boundsSize = GetComponent<Collider2D>().bounds.size;
+        Vector2 boundsCenter = GetComponent<Collider2D>().bounds.center;
 
-        float boundsY = GetComponent<Collider2D>().bounds.size.y * tf.localScale.y;
-        boundsSize = GetComponent<Collider2D>().bounds.size;
-        boundsCenter = GetComponent<Collider2D>().bounds.center;
-
-        Vector3 origin = new Vector3(tf.localPosition.x, tf.localPosition.y - 2, 0);
         // First diagonal line crosses the collider base from low-left +0.3 to right -0.3 over the
         // middle two thirds of its width.
-        Vector3 direction = new Vector3(boundsCenter.x - boundsSize.x / 3f, boundsCenter.y - boundsSize.y / 2 + 0.3f, 0);
+        Vector3 start = new Vector3(boundsCenter.x - boundsSize.x / 3f, boundsCenter.y - boundsSize.y / 2 + 0.3f, 0);
 
-        Vector3 Destination = new Vector3(boundsCenter.x + boundsSize.x / 3f, boundsCenter.y - boundsSize.y / 2 - 0.3f, 0);
-        Debug.DrawLine(direction, Destination, Color.blue);
+        Vector3 end = new Vector3(boundsCenter.x + boundsSize.x / 3f, boundsCenter.y - boundsSize.y / 2 - 0.3f, 0);
+        Debug.DrawLine(start, end, Color.blue);
 
-        RaycastHit2D[] hits = Physics2D.LinecastAll(direction, Destination, groundMask);
+        RaycastHit2D[] hits = Physics2D.LinecastAll(start, end, groundMask);
 
 
         // Second line slopes the other way, so either diagonal touching the ground counts as
         // grounded.
-        direction = new Vector3(boundsCenter.x - boundsSize.x / 3f, boundsCenter.y - boundsSize.y / 2 - 0.2f, 0);
-        Destination = new Vector3(boundsCenter.x + boundsSize.x / 3f, boundsCenter.y - boundsSize.y / 2 + 0.2f, 0);
+        start = new Vector3(boundsCenter.x - boundsSize.x / 3f, boundsCenter.y - boundsSize.y / 2 - 0.2f, 0);
+        end = new Vector3(boundsCenter.x + boundsSize.x / 3f, boundsCenter.y - boundsSize.y / 2 + 0.2f, 0);
 
-        RaycastHit2D[] hit2 = Physics2D.LinecastAll(direction, Destination, groundMask);
-        Debug.DrawLine(direction, Destination, Color.red);
+        RaycastHit2D[] hit2 = Physics2D.LinecastAll(start, end, groundMask);
+        Debug.DrawLine(start, end, Color.red);
 
         if (hits.Length > 0 && grounded == false)
         {

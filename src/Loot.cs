@@ -36,7 +36,6 @@ public class LootTable{
 			// Rolls 0..total-1 and takes the first entry whose running total exceeds it; weights 1
 			// and 3 give totals 1 and 4, so roll 0 picks the first.
 			int rdm = Mathf.FloorToInt( UnityEngine.Random.value * maxProbabillity);
-			int lastProbabillity = 0;
 			int lootIndex = 0;
 			if(debug)Debug.Log("rdm : " +rdm);
 			for(int e = 0; e < lootProbabbillities.Count; e ++){

@@ -41,10 +41,8 @@ public class ManlyTools{
 		float camY = Camera.main.orthographicSize*2;
 		float camX = camY * Camera.main.aspect;
 		float left = Camera.main.transform.position.x - (camX)/2;
-		float right = Camera.main.transform.position.x + (camX)/2;
-		float top = Camera.main.transform.position.y - (camY)/2;
-		float bottom = Camera.main.transform.position.y + (camY)/2;
-		return new Rect(left,top,camX,camY);
+		float bottom = Camera.main.transform.position.y - (camY)/2;
+		return new Rect(left,bottom,camX,camY);
 	}
 	
 	public static float getStickAngle(String stickSide, int controllerID)

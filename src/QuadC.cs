@@ -83,7 +83,6 @@ public class QuadC : MonoBehaviour {
             float x1 = i*(scale.x)-(scale.x*overlap.x*i);
             float x2 = x1 + scale.x;
 
-            float y1 = 0;
 			float y2 = scale.y;
 			vertices[i*4] 	= new Vector3(x1, 0, 0);
 			vertices[i*4 + 1] = new Vector3(x2, 0, 0);

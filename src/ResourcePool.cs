@@ -95,7 +95,6 @@ public class ResourcePool : MonoBehaviour {
 				return instance;
 			}
 			GameObject obj = pool[ob.name][pool[ob.name].Count-1];
-		int id = obj.GetInstanceID();	
 		pool[ob.name].Remove(obj);
 		ManlyDispatcher dis = obj.GetComponent<ManlyDispatcher>();
 		

@@ -353,19 +353,15 @@ public class TileLayer : AssemblyCSharp.TileStorage
 
 		int row = Mathf.FloorToInt(tileY / chunkSize);
 
-		int index = row * chunkCollumns +  collumn;
-		return index;
+		return row * chunkCollumns +  collumn;
 	}
 
 	public Chunk getChunkForTile(int tileX, int tileY)
 	{
 
-		int chunkX = 0;
-		int chunkY = 0;
-
 		// Float division plus Floor sends tile -1 to chunk -1 rather than chunk 0.
-		chunkX = (int) Math.Floor((float) tileX / (float) chunkSize);
-		chunkY = (int) Math.Floor((float) tileY / (float) chunkSize);
+		int chunkX = (int) Math.Floor((float) tileX / chunkSize);
+		int chunkY = (int) Math.Floor((float) tileY / chunkSize);
 		return getChunk(chunkX, chunkY);
 	}
 
@@ -568,9 +564,6 @@ public class TileLayer : AssemblyCSharp.TileStorage
 
 		Debug.DrawLine(origin, dest);
 
-		Vector2 direction = new Vector2(dest.x - origin.x, dest.y - origin.y);
-		Vector2 directionNormalized = direction.normalized;
-		
 		// y is already flipped above, so it is not flipped again here.
 		Vector2 originTile = worldToTileVec(origin.x, origin.y, false);
 		Vector2 destTile = worldToTileVec(dest.x, dest.y, false);
@@ -785,8 +778,6 @@ public class TileLayer : AssemblyCSharp.TileStorage
 			{
 				continue;
 			}
-
-			var chunk = getChunkForTile(t.xIndex, t.yIndex);
 
 			AutoTile(t.xIndex, t.yIndex, false);
 		}

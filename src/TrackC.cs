@@ -57,8 +57,6 @@ public class TrackC : ManlyBehaviour
         // Overrides the computed height, so the follow only tracks x.
         targetPos.y = 4;
 
-        Vector3 treshHold = tf.position - (targetPos + offset);
-
         {
             // SmoothDamp works in 2D, so z is restored on the next line.
             tf.position = Vector2.SmoothDamp(tf.position, targetPos + offset, ref velocity, speed * deltaTime);

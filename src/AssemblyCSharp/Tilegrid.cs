@@ -172,9 +172,7 @@ namespace AssemblyCSharp
 		/// <param name="cloud">If set to <c>true</c> cloud.</param>
 		public virtual GameObject setCollider(int layer, int tileX, int tileY, bool val, bool cloud = false)
 		{
-			GameObject col;
-			col = tileLayers [layer].setCollider (tileX, tileY, val, cloud);
-			return col;
+			return tileLayers [layer].setCollider (tileX, tileY, val, cloud);
 		}
 
         public void destroyColliders()

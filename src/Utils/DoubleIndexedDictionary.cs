@@ -25,7 +25,6 @@ namespace Utils
         public T this[int x, int z] {
             get {
                 T obj;
-                obj = default(T);
 
                 // Missing cells return default(T) instead of throwing.
                 this.TryGetValue(x + z * RowSize, out obj);
