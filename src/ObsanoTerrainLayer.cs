@@ -111,9 +111,8 @@ public class ObsanoTerrainLayer : ObsanoPathHolder
         List<List<Vector2>> rowsEdge = new List<List<Vector2>>();
         int row = 0;
 
-        // Holds whether the previous point was enabled; a disabled point followed by an enabled
-        // one starts a new edge-collider row.
-        bool cache = true;
+        // A disabled point followed by an enabled one starts a new edge-collider row.
+        bool prevEnabled = true;
 
         rowsEdge.Add(new List<Vector2>());
 
@@ -126,7 +125,7 @@ public class ObsanoTerrainLayer : ObsanoPathHolder
                 generateSegment(i);
             }
             float height = getHeight(i) / 2;
-            if (cache == false && path.points[i].settings.enabled == true) {
+            if (prevEnabled == false && path.points[i].settings.enabled == true) {
                 row++;
                 rowsEdge.Add(new List<Vector2>());
             }
@@ -135,7 +134,7 @@ public class ObsanoTerrainLayer : ObsanoPathHolder
             if (i == 0 || path.points[i-1].settings.enabled || path.points[i].settings.enabled) {
                 rowsEdge[row].Add(path.getPos(i, false) + new Vector2(0f, height * settings.colliderSCale.y + settings.colliderOffset.y));
             }
-            cache = path.points[i].settings.enabled;
+            prevEnabled = path.points[i].settings.enabled;
         }
         if (settings.useEdgeCollider2D) {
             // An edge needs two points, so shorter rows get no collider, and the colliders of

@@ -129,8 +129,8 @@ public class ResourcePool : MonoBehaviour {
 
 			
 			pool[name].Remove(obj);
-		ManlyBehaviour[] dis = obj.GetComponents<ManlyBehaviour>();
-		foreach(ManlyBehaviour behaviour in dis){
+		ManlyBehaviour[] behaviours = obj.GetComponents<ManlyBehaviour>();
+		foreach(ManlyBehaviour behaviour in behaviours){
 			// ManlyBehaviours are told before the object is reactivated.
 			behaviour.OnFetched();
 		}

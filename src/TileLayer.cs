@@ -711,50 +711,50 @@ public class TileLayer : AssemblyCSharp.TileStorage
 			rightType = idToType(right.ID);
 		}
 
-		bool result4 = false;
-		bool result2 = false;
-		bool result8 = false;
-		bool result1 = false;
+		bool upOverlap = false;
+		bool downOverlap = false;
+		bool leftOverlap = false;
+		bool rightOverlap = false;
 
 		foreach (TileOverlap tileOverlap in autoTileOverlap)
 		{
 			if (tileType == tileOverlap.tile1 && upType == tileOverlap.tile2)
 			{
-				result4 = true;
+				upOverlap = true;
 			}
 
 			if (tileType == tileOverlap.tile1 && downType == tileOverlap.tile2)
 			{
-				result2 = true;
+				downOverlap = true;
 			}
 
 			if (tileType == tileOverlap.tile1 && leftType == tileOverlap.tile2)
 			{
-				result8 = true;
+				leftOverlap = true;
 			}
 
 			if (tileType == tileOverlap.tile1 && rightType == tileOverlap.tile2)
 			{
-				result1 = true;
+				rightOverlap = true;
 			}
 		}
 
-		if (upType == tileType || result4 == true)
+		if (upType == tileType || upOverlap == true)
 		{
 			returnTile += 1;
 		}
 
-		if (downType == tileType || result2 == true)
+		if (downType == tileType || downOverlap == true)
 		{
 			returnTile += 4;
 		}
 
-		if (leftType == tileType || result8 == true)
+		if (leftType == tileType || leftOverlap == true)
 		{
 			returnTile += 8;
 		}
 
-		if (rightType == tileType || result1 == true)
+		if (rightType == tileType || rightOverlap == true)
 		{
 			returnTile += 2;
 		}

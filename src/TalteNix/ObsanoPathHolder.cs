@@ -112,11 +112,11 @@ namespace TalteNix {
             int[] uvs = new int[1];
             if (path.Length > 0) {
                 // Before the insertion the right neighbour of index 0 is still at index 0.
-                int indexa = index - 1;
-                if (indexa < 0) {
-                    indexa = index;
+                int neighbourIndex = index - 1;
+                if (neighbourIndex < 0) {
+                    neighbourIndex = index;
                 }
-                ObsanoPathPoint lastPoint = path.points[indexa];
+                ObsanoPathPoint lastPoint = path.points[neighbourIndex];
                 uvs = lastPoint.settings.graphicID.ToArray();
                 pos = lastPoint.position;
             }
@@ -124,11 +124,11 @@ namespace TalteNix {
             // Index 0 reads index + 1, which after insertion is the old first point; this needs at
             // least two points after insertion.
             if (copySettings && path.Length > 1) {
-                int indexa = index - 1;
-                if (indexa < 0) {
-                    indexa = index + 1;
+                int neighbourIndex = index - 1;
+                if (neighbourIndex < 0) {
+                    neighbourIndex = index + 1;
                 }
-                ObsanoPathPoint parent = path.points[indexa];
+                ObsanoPathPoint parent = path.points[neighbourIndex];
                 copyPointSettings(point, parent);
             }
             if (build)

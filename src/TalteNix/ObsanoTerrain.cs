@@ -50,14 +50,14 @@ namespace TalteNix
             Vector3 pos = Vector3.zero;
             int[] uvs = new int[1];
             if (path.Length > 0) {
-                int indexa = index - 1;
-                if (indexa < 0) {
-                    indexa = index + 1;
+                int neighbourIndex = index - 1;
+                if (neighbourIndex < 0) {
+                    neighbourIndex = index + 1;
                 }
-                if (indexa >= path.Length) {
-                    indexa = path.Length - 1;
+                if (neighbourIndex >= path.Length) {
+                    neighbourIndex = path.Length - 1;
                 }
-                ObsanoPathPoint lastPoint = path.points[indexa];
+                ObsanoPathPoint lastPoint = path.points[neighbourIndex];
                 uvs = lastPoint.settings.graphicID.ToArray();
                 pos = lastPoint.position;
             }

@@ -83,10 +83,10 @@ public class InventoryC : ManlyBehaviour, ISerializationCallbackReceiver{
 		// kind go back to the pool, and only the count grows.
 		if (!itemSockets.ContainsKey (item.item)) {
 			GameObject socket  = new GameObject(item.item.ToString()+"_socket");
-			ItemSocket socket1 = socket.AddComponent<ItemSocket>();
+			ItemSocket itemSocket = socket.AddComponent<ItemSocket>();
 			socket.transform.parent = inventoryHolder.transform;
-			socket1.item = item;
-			itemSockets.Add(item.item, (socket1));
+			itemSocket.item = item;
+			itemSockets.Add(item.item, (itemSocket));
 			// With parentObject false, the first instance stays active and where it was while
 			// still being the socket's template.
 			if (parentObject) {
