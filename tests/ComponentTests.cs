@@ -19,7 +19,7 @@ public class ComponentTests : EngineTest
 		return prefab;
 	}
 
-	// L1
+	// Timers
 	[Fact]
 	public void TimerStopsLoopsAndResets()
 	{
@@ -83,7 +83,7 @@ public class ComponentTests : EngineTest
 		Assert.True(once == null);
 	}
 
-	// L2
+	// Pooling
 	[Fact]
 	public void PoolKeepsFetchesAndCapsObjectsByName()
 	{
@@ -134,7 +134,7 @@ public class ComponentTests : EngineTest
 		Assert.Equal(new Vector3(5, 4), glow.transform.position);
 	}
 
-	// L3
+	// Messages
 	class Listener : ManlyBehaviour { }
 	static int staticSum;
 	static void AddStatic(int v) { staticSum += v; }
@@ -201,7 +201,7 @@ public class ComponentTests : EngineTest
 		Assert.True(ResourcePool.instance.containsInstace(spawned));
 	}
 
-	// L4
+	// Movement and jumps
 	[Fact]
 	public void JumpComponentLandsJumpsAndFalls()
 	{
@@ -260,7 +260,7 @@ public class ComponentTests : EngineTest
 		Assert.Equal(6, jump.rb2D.velocity.y, 3);
 	}
 
-	// L5
+	// Cameras
 	[Fact]
 	public void CamerasStayAboveTheirBoundAndFollowTheTarget()
 	{
@@ -320,7 +320,7 @@ public class ComponentTests : EngineTest
 		Assert.Equal(new Vector2(-1, 0), ManlyTools.getDirectionVec(body, true));
 	}
 
-	// L6
+	// Effects
 	[Fact]
 	public void ParticlesBurstOnEnableAndSpawnOnTime()
 	{
@@ -420,7 +420,7 @@ public class ComponentTests : EngineTest
 		Assert.Equal("Back", own.GetComponent<Renderer>().sortingLayerName);
 	}
 
-	// L10
+	// Inventory
 	[Fact]
 	public void InventoryCountsFetchesAndFiltersItems()
 	{
@@ -474,7 +474,7 @@ public class ComponentTests : EngineTest
 		Assert.True(fetched == null);
 	}
 
-	// L11
+	// Loot
 	[Fact]
 	public void LootPicksFollowTheirWeights()
 	{
@@ -488,7 +488,7 @@ public class ComponentTests : EngineTest
 		Assert.InRange(first, 850, 1150);
 	}
 
-	// L12
+	// Collections
 	[Fact]
 	public void CollectionsIndexStoreAndRoundTrip()
 	{
@@ -525,7 +525,7 @@ public class ComponentTests : EngineTest
 		Assert.Throws<Exception>(() => broken.OnAfterDeserialize());
 	}
 
-	// L13
+	// Debug helpers
 	[Fact]
 	public void DebugToolsMeasureCollidersDrawCirclesAndSpotDestroyedObjects()
 	{
@@ -564,7 +564,7 @@ public class ComponentTests : EngineTest
 		Assert.True(box.IsNullOrDestroyed());
 	}
 
-	// L14
+	// Session data
 	[Fact]
 	public void SessionDataKeepsOneSlotAndLooksUpGameData()
 	{

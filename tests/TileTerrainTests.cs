@@ -22,7 +22,7 @@ public class TileTerrainTests : EngineTest
 		return grid;
 	}
 
-	// L8
+	// Tile grid
 	[Fact]
 	public void GridMakesNumberedLayersAndRemovesThem()
 	{
@@ -196,7 +196,7 @@ public class TileTerrainTests : EngineTest
 		Assert.True(component == null);
 	}
 
-	// L9
+	// Terrain paths
 	class Recorder : TerrainComponent
 	{
 		public int added, set;

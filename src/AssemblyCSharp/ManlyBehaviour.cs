@@ -127,8 +127,7 @@ namespace AssemblyCSharp{
 
         protected virtual void Update()
         {
-            // dispatcherDirty is never set true in this class, so this branch only runs if a
-            // subclass sets it.
+            // dispatcherDirty is private and never set true, so this branch does not run.
             if (dispatcherDirty)
                 dispatcher.Update();
             dispatcherDirty = false;

@@ -15,7 +15,7 @@ namespace Utils
         private const long RowSize = Int32.MaxValue;
         
         /// <summary>
-        /// Not used by the code shown.
+        /// Not used.
         /// </summary>
         private int loopPos = 0;
         
