@@ -63,15 +63,15 @@ public class CameraManagerC : ManlyBehaviour {
 		float newY = Mathf.Lerp(tf.position.y,target.position.y,modifier.y);
 		Vector3 targetPos = new Vector3(newX,newY,tf.position.z);
 
-		Rigidbody2D targeRb = target.GetComponent<Rigidbody2D>();
+		Rigidbody2D targetRb = target.GetComponent<Rigidbody2D>();
 
 		float yMod = headingModifier.y;
 
 		// Look-ahead applies only while falling, so jumps do not pull the camera upward.
-		if( targeRb.velocity.y > 0)
+		if( targetRb.velocity.y > 0)
 			yMod = 0;
 
-		targetPos += new Vector3(targeRb.velocity.x * headingModifier.x,targeRb.velocity.y * yMod,0);
+		targetPos += new Vector3(targetRb.velocity.x * headingModifier.x,targetRb.velocity.y * yMod,0);
 
 		//preserving the z value
 		float zPos = tf.position.z;

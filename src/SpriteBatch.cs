@@ -22,7 +22,7 @@ public class SpriteBatch
         currentGameobjects.Clear();
     }
 
-    public void Draw(Vector3 posiiton, Rect region, Color color, bool staticMesh = false)
+    public void Draw(Vector3 position, Rect region, Color color, bool staticMesh = false)
     {
         GameObject obj;
         if (pool.Count > 0)
@@ -38,7 +38,7 @@ public class SpriteBatch
         }
 
         // Places the quad and gives it the region's UVs, the colour and the material from Begin.
-        obj.transform.position = posiiton;
+        obj.transform.position = position;
         Mesh mesh = obj.GetComponent<MeshFilter>().mesh;
         mesh.uv = new Vector2[] { new Vector2(region.x, region.y), new Vector2(region.xMax, region.y), new Vector2(region.xMax, region.yMax), new Vector2(region.x, region.yMax) };
         mesh.colors = new Color[] { color, color, color, color };

@@ -678,11 +678,11 @@ public class TileLayer : AssemblyCSharp.TileStorage
 		AssemblyCSharp.Tile left = getTile(x - 1, y);
 		AssemblyCSharp.Tile right = getTile(x + 1, y);
 
-		List<AssemblyCSharp.Tile> neigbourTiles = new List<AssemblyCSharp.Tile>();
-		neigbourTiles.Add(up);
-		neigbourTiles.Add(down);
-		neigbourTiles.Add(left);
-		neigbourTiles.Add(right);
+		List<AssemblyCSharp.Tile> neighbourTiles = new List<AssemblyCSharp.Tile>();
+		neighbourTiles.Add(up);
+		neighbourTiles.Add(down);
+		neighbourTiles.Add(left);
+		neighbourTiles.Add(right);
 
 		int returnTile = 0;
 
@@ -765,7 +765,7 @@ public class TileLayer : AssemblyCSharp.TileStorage
 		// update never spreads further than one step.
 		if (reloop == true)
 		{
-			autotileNeighbours(neigbourTiles);
+			autotileNeighbours(neighbourTiles);
 		}
 	}
 
