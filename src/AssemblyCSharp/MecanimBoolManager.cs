@@ -12,7 +12,7 @@ namespace AssemblyCSharp
         {
             get {
                 if (_instance == null) {
-                    _instance = new GameObject("MecanimBoolMenager").AddComponent<MecanimBoolManager>();
+                    _instance = new GameObject("MecanimBoolManager").AddComponent<MecanimBoolManager>();
                     DontDestroyOnLoad(_instance);
                 }
 
